@@ -1191,7 +1191,7 @@ public sealed class DataBuilder : ProtoBuf.Meta.TypeModel
 	/// Key a comes from GetKeyImpl. The cast throws if b is not the type at that key, so the key
 	/// and the object must agree.
 	/// </summary>
-	protected internal override void Serialize(int a, object b, ProtoBuf.ProtoWriter c)
+	protected override void Serialize(int a, object b, ProtoBuf.ProtoWriter c)
 	{
 		switch(a)
 		{
@@ -1215,7 +1215,7 @@ public sealed class DataBuilder : ProtoBuf.Meta.TypeModel
 	/// Key a comes from GetKeyImpl. b is an existing instance to merge into, or null to have the
 	/// reader create one. An unknown key yields null instead of throwing.
 	/// </summary>
-	protected internal override object Deserialize(int a, object b, ProtoBuf.ProtoReader c)
+	protected override object Deserialize(int a, object b, ProtoBuf.ProtoReader c)
 	{
 		switch(a)
 		{

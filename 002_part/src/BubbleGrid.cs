@@ -102,7 +102,7 @@ public class BubbleGrid : MonoBehaviour
     /// </summary>
     public void Reset()
     {
-        Level level = GameUtils.GM.CurrentLevel;
+        Data.Level level = GameUtils.GM.CurrentLevel;
 
         // 레벨에 지정된 색 중 하나를 무작위로 고른다.
         int randomColor = level.colors[Random.Range(0, level.colors.Length)];

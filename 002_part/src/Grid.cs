@@ -442,7 +442,7 @@ public class Grid
     /// Each layer plays its own drop animation and its reference is cleared without pooling, so the
     /// cell no longer owns the falling objects.
     /// </summary>
-    public void ShowDrop(float aniTime)
+    public void ShowDrop(float aniTime = 1.0f)
     {
         if (bubble != null)
         {

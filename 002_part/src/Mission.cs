@@ -21,7 +21,7 @@ public class Mission : MonoBehaviour {
 	/// Goals fill slots in a fixed order: bubbles, ice, rock, boss, carrot. Once four slots are
 	/// used, later goals are dropped and the method returns before positioning or blind mode runs.
 	/// </summary>
-	public void UpdateMission(Level level, float interval, bool isSetCallback) {
+	public void UpdateMission(Data.Level level, float interval, bool isSetCallback) {
 		if (isSetCallback) {
 			// Handlers are removed first so that calling this again with callbacks on does not
 			// subscribe the same handler twice.

@@ -6,7 +6,7 @@ public static class MissionHelper {
 	public static string GetBubbleSpriteName( int colorIndex ) {
 		// Colour index 0 maps to BUBBLE_COLOR value 2. The enum name is lowercased to build the
 		// sprite name.
-		return "bbl_"+(BUBBLE_COLOR)( colorIndex + 2 ) .ToString().ToLower();
+		return "bbl_"+((BUBBLE_COLOR)( colorIndex + 2 )).ToString().ToLower();
 	}
 
 	public static void SetMissionPosition(GameObject[] missions, int missionCount, float interval) {

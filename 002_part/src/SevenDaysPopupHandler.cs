@@ -5,6 +5,7 @@ using System;
 using UnityEngine;
 using Spine.Unity;
 using PriveLio.Store;
+using PriveLio;
 
 /// <summary>
 /// Seven-day login calendar: grants today's reward when the popup opens.

@@ -1,0 +1,106 @@
+// Stand-in for the Unity engine's Behaviour, MonoBehaviour, coroutines and yield instructions (plain replacement; the engine is not available).
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class Behaviour : Component
+    {
+        internal bool m_enabled = true;
+
+        public bool enabled
+        {
+            get { return m_enabled; }
+            set
+            {
+                if (m_enabled == value) return;
+                m_enabled = value;
+                if (this is MonoBehaviour mb) Engine.UpdateEnabled(mb);
+            }
+        }
+
+        public bool isActiveAndEnabled { get { return m_enabled && gameObject.activeInHierarchy; } }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool m_awake, m_started, m_onEnabled;
+        internal List<Coroutine> m_coroutines;
+
+        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
+        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            bool withArg;
+            MethodInfo m = Engine.FindReceiver(GetType(), methodName, value, out withArg);
+            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
+            {
+                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+                return null;
+            }
+            if (!Engine.CanRunCoroutine(this)) return null;
+            var routine = (IEnumerator)Engine.Call(this, m, withArg ? new[] { value } : null, false);
+            return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            if (m_coroutines == null) return;
+            foreach (var c in m_coroutines.ToArray()) if (c.method == methodName) Engine.StopCoroutine(c);
+        }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            if (m_coroutines == null || routine == null) return;
+            foreach (var c in m_coroutines.ToArray()) if (c.routine == routine) Engine.StopCoroutine(c);
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null && routine.owner == this) Engine.StopCoroutine(routine);
+        }
+
+        public void StopAllCoroutines()
+        {
+            if (m_coroutines == null) return;
+            foreach (var c in m_coroutines.ToArray()) Engine.StopCoroutine(c);
+        }
+
+        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
+        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
+        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
+        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
+        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
+
+        public static void print(object message) { Debug.Log(message); }
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float m_Seconds;
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    /// <summary>A running coroutine: a stack of enumerators (nested IEnumerator yields) and what it waits for.</summary>
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal IEnumerator routine;
+        internal string method;
+        internal readonly List<IEnumerator> stack = new List<IEnumerator>();
+        internal int frame;
+        internal double until = -1;
+        internal Coroutine waitFor;
+        internal AsyncOperation op;
+        internal bool endOfFrame, done;
+        internal List<Coroutine> waiters;
+
+        internal Coroutine() { }
+    }
+}
