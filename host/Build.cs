@@ -6,7 +6,9 @@
 //     Scene("PackageScene", () => { var root = Build.Root("PackageScene"); ... });
 //     Mold("Bubble", () => { var go = Build.Root("Bubble"); ...; return go; });
 // HostApp.Boot registers Builders.Scenes with SceneManager.RegisterBuilder and Builders.Molds
-// with Resources.RegisterPrefab. The engine wakes (Awake/OnEnable) what a scene builder made only
+// with Resources.RegisterPrefab. Helpers: Build.Root/Child/Child<T>/Button/Fill/Add/MainCamera,
+// Builders.NewCamera (camera object) and Builders.ClickButtons (a button per OnClick* method).
+// The engine wakes (Awake/OnEnable) what a scene builder made only
 // when the builder returns, so a builder may wire fields after AddComponent.
 using System;
 using System.Collections.Generic;

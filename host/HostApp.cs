@@ -153,8 +153,8 @@ public class HostApp
         if (popups.Count > 0)
             candidates.AddRange(Live<tk2dUIItem>(new[] { RootOf(popups[popups.Count - 1]) }));
         candidates.AddRange(UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().Where(i => i.gameObject.activeInHierarchy));
-        var matches = candidates.Where(i => i != null && i.enabled && i.gameObject.name == name).ToList();
-        var item = matches.FirstOrDefault(i => { var c = i.GetComponent<Collider>(); return c == null || c.enabled; });
+        var matches = candidates.Where(i => i != null && i.gameObject.name == name).ToList();
+        var item = matches.FirstOrDefault(Responds);
         if (item == null)
         {
             Print(matches.Count > 0 ? "button " + name + " is disabled" : "no button " + name);
@@ -162,6 +162,13 @@ public class HostApp
         }
         item.SimulateClick();
         Frames(TapFrames);
+    }
+
+    // A touch reaches an enabled item whose collider (if any) is enabled.
+    static bool Responds(tk2dUIItem item)
+    {
+        var box = item.GetComponent<BoxCollider>();
+        return item.enabled && (box == null || box.enabled);
     }
 
     void Shoot(float x, float y)
@@ -215,11 +222,17 @@ public class HostApp
     {
         var le = Editor();
         if (le == null) return;
+        var packages = DataContainer<Data.Root>.Data.packages;
+        if (package < 0 || package >= packages.Length || level < 0 || level >= packages[package].levels.Length)
+        {
+            Print(string.Format("no level {0} {1} (package and level indices from 0)", package, level));
+            return;
+        }
         le.conditions.LoadPackage(package);
         le.conditions.LoadLevel(level);
         Engine.Frame();
-        int filled = LEHelper.Cells == null ? 0 : LEHelper.Cells.Count(c => c.bubbleIndex > -1);
-        Print(string.Format("loaded package {0} level {1}: {2} bubbles", package, level, filled));
+        var cells = LEHelper.Cells ?? new List<LECell>();
+        Print(string.Format("loaded {0}: {1} bubbles, {2} covers", le.levelInfoLabel.text, cells.Count(c => c.bubbleIndex > -1), cells.Count(c => c.coverIndex > -1)));
     }
 
     void SaveLevel()
@@ -228,7 +241,7 @@ public class HostApp
         if (le == null) return;
         le.conditions.SaveLevel(le.conditions.levelIndex);
         Engine.Frame();
-        Print("saved level " + le.conditions.levelIndex);
+        Print(le.modifedLabel.text);
     }
 
     void Show()
@@ -241,7 +254,7 @@ public class HostApp
         foreach (var t in Live<tk2dTextMesh>(roots))
             Print("text " + PathOf(t.transform) + ": " + t.text);
         foreach (var b in Live<tk2dUIItem>(roots))
-            Print("button " + PathOf(b.transform));
+            Print("button " + PathOf(b.transform) + (Responds(b) ? "" : " (disabled)"));
     }
 
     // Colour initials for colour indices 0..9; bubble type letters for the other types (by type index:
@@ -274,6 +287,12 @@ public class HostApp
                 sb.Append(x > minX ? " " : "").Append(cells[x, y]);
             Print(string.Format("row {0,2}: {1}", y, sb));
         }
+        if (gm.shooter != null)
+        {
+            var p = gm.shooter.transform.position;
+            Print(string.Format(CultureInfo.InvariantCulture, "shooter {0} next {1} at {2:0.##} {3:0.##}", Letter(gm.shooter, false),
+                gm.nextShooter != null ? Letter(gm.nextShooter, false) : '.', p.x, p.y));
+        }
         Print("score " + gm.Score);
         Print("moves " + gm.MoveCount);
     }
@@ -283,8 +302,13 @@ public class HostApp
         var b = cell.GetBubble();
         if (b == null || !b.gameObject.activeInHierarchy)
             return cell.IsClearBubble ? '+' : '.';
+        return Letter(b, cell.HasCover());
+    }
+
+    static char Letter(Bubble b, bool covered)
+    {
         char ch = b.typeIndex == 2 && b.colorIndex >= 0 && b.colorIndex < Colours.Length ? Colours[b.colorIndex]
             : b.typeIndex >= 0 && b.typeIndex < Types.Length ? Types[b.typeIndex] : '?';
-        return cell.HasCover() ? char.ToLowerInvariant(ch) : ch;
+        return covered ? char.ToLowerInvariant(ch) : ch;
     }
 }

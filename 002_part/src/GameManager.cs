@@ -2000,6 +2000,12 @@ public class GameManager : MonoBehaviour
 		// 30.
 		num *= ComboCount;
 		Score += num;
+
+		// The gain floats up where it was scored, at the given size.
+		ScorePoint scorePoint = BMPool.GetItem<ScorePoint>("ScorePoint", null);
+		scorePoint.transform.position = pos;
+		scorePoint.transform.localScale = Vector3.one * size;
+		scorePoint.ShowPoint(num, 0f);
 	}
 
 	/// <summary>

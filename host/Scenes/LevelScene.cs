@@ -36,7 +36,6 @@ public static partial class Builders
             h.scrollPage = Build.Child<tk2dUIScrollPage>(root, "scrollPage");
             h.scrollPage.scrollableArea = h.scroll;
             h.scrollPage.listener = h;
-            h.scrollPage.uiItem = h.scrollPage.gameObject.AddComponent<tk2dUIItem>();
 
             var buttons = Build.Child(root, "buttons", new Vector3(0, -6f, -1f));
             ClickButtons(h, buttons);

@@ -34,11 +34,13 @@ public static partial class Builders
                 var item = Build.Button(content, "Planet" + (i + 1), null, "OnClickPackage");
                 item.sendMessageTarget = item.gameObject;
                 item.transform.localPosition = new Vector3(i % 2 == 0 ? -1.5f : 2f, 3.5f + 8f * i, -1f);
-                var p = item.gameObject.AddComponent<Planet>();
+                var p = h.planets[i] = item.gameObject.AddComponent<Planet>();
                 p.starForm = Build.Child(p.gameObject, "starForm", new Vector3(0, -2f, -1f));
                 p.starCount = Build.Child<tk2dTextMesh>(p.starForm, "starCount");
                 p.title = Build.Child(p.gameObject, "title", new Vector3(0, -1.5f, -1f));
                 Build.Child<tk2dTextMesh>(p.title, "text").text = "Planet " + (i + 1);
+                p.cloud = Build.Child(p.gameObject, "cloud", new Vector3(0, 0, -2f));
+                Build.Child<tk2dTextMesh>(p.cloud, "text").text = "Clouds";
                 Build.Fill(p, ("decos", 2));
                 var bling = Build.Child<Bling>(p.gameObject, "twinkle");
                 bling.transform.localPosition = new Vector3(1f, 1f, -1f);

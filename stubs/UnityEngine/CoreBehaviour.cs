@@ -100,6 +100,7 @@ namespace UnityEngine
         internal AsyncOperation op;
         internal bool endOfFrame, done;
         internal List<Coroutine> waiters;
+        internal long seq; // when it last yielded: waits that end in the same frame resume in this order
 
         internal Coroutine() { }
     }

@@ -28,6 +28,7 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
         internal static readonly List<AsyncOperation> s_ops = new List<AsyncOperation>();
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
+        static long s_yieldSeq;
         static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
         static readonly List<PendingDestroy> s_destroys = new List<PendingDestroy>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
@@ -54,7 +55,9 @@ namespace UnityEngine
                 CallMessage(mb, "Update");
             }
 
-            foreach (var c in s_coroutines.ToArray())
+            var resumable = s_coroutines.ToArray();
+            Array.Sort(resumable, (a, b) => a.seq.CompareTo(b.seq));
+            foreach (var c in resumable)
             {
                 if (c.done || c.endOfFrame || c.frame == s_frame) continue;
                 if (c.waitFor != null && !c.waitFor.done) continue;
@@ -429,6 +432,7 @@ namespace UnityEngine
                     continue;
                 }
                 object y = e.Current;
+                c.seq = ++s_yieldSeq;
                 if (y is IEnumerator nested) { c.stack.Add(nested); continue; }
                 if (y is Coroutine sub)
                 {
