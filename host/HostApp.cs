@@ -152,6 +152,7 @@ public class HostApp
         var popups = global::Scene.Popups;
         if (popups.Count > 0)
             candidates.AddRange(Live<tk2dUIItem>(new[] { RootOf(popups[popups.Count - 1]) }));
+        candidates.AddRange(Live<tk2dUIItem>(global::Scene.Overlays.Select(RootOf).ToArray()));
         candidates.AddRange(UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().Where(i => i.gameObject.activeInHierarchy));
         var matches = candidates.Where(i => i != null && i.gameObject.name == name).ToList();
         var item = matches.FirstOrDefault(Responds);
@@ -185,6 +186,7 @@ public class HostApp
     // The UI event system's part: the pointer enters cell INDEX while button 0 (paint) or 1 (erase) is held.
     void Drag(int index, int button)
     {
+        if (Editor() == null) return;
         var cells = LEHelper.Cells;
         if (cells == null || index < 0 || index >= cells.Count) { Print("no cell " + index); return; }
         var cell = cells[index];
@@ -193,7 +195,12 @@ public class HostApp
         Engine.Frame();
         Input.SetMouseButton(button, false);
         Engine.Frame();
-        Print(string.Format("cell {0} ({1},{2}): bubble {3} colour {4} strength {5} cover {6} strength {7}", index, cell.X, cell.Y,
+        PrintCell(cell);
+    }
+
+    void PrintCell(LECell cell)
+    {
+        Print(string.Format("cell {0} ({1},{2}): bubble {3} colour {4} strength {5} cover {6} strength {7}", cell.Index, cell.X, cell.Y,
             cell.bubbleIndex, cell.bubbleColorIndex, cell.bubbleStrength, cell.coverIndex, cell.coverStrength));
     }
 
@@ -239,6 +246,7 @@ public class HostApp
     {
         var le = Editor();
         if (le == null) return;
+        if (string.IsNullOrEmpty(le.levelInfoLabel.text)) { Print("no level loaded (load P L first)"); return; }
         le.conditions.SaveLevel(le.conditions.levelIndex);
         Engine.Frame();
         Print(le.modifedLabel.text);
@@ -254,7 +262,24 @@ public class HostApp
         foreach (var t in Live<tk2dTextMesh>(roots))
             Print("text " + PathOf(t.transform) + ": " + t.text);
         foreach (var b in Live<tk2dUIItem>(roots))
-            Print("button " + PathOf(b.transform) + (Responds(b) ? "" : " (disabled)"));
+            Print("button " + PathOf(b.transform) + (Responds(b) ? "" : " (disabled)") + Sprites(b));
+        // The level editor draws with UI images: its labels, then the cells that hold something.
+        var le = UnityEngine.Object.FindObjectOfType<LevelEditorSceneHandler>();
+        if (le == null || LEHelper.Cells == null)
+            return;
+        Print(string.Format("board {0} cells, palette {1} bubbles {2} covers", LEHelper.Cells.Count, le.bubbles.Length, le.covers.Length));
+        Print("text " + PathOf(le.levelInfoLabel.transform) + ": " + le.levelInfoLabel.text);
+        Print("text " + PathOf(le.modifedLabel.transform) + ": " + le.modifedLabel.text);
+        foreach (var cell in LEHelper.Cells.Where(c => c.bubbleIndex > -1 || c.coverIndex > -1))
+            PrintCell(cell);
+    }
+
+    // The images the game chose for a button (its active sprites that have a name), e.g. a level slot's
+    // background, badge and stars: " [btn_clear_lv icn_star_lvscene ...]".
+    static string Sprites(tk2dUIItem button)
+    {
+        var names = button.GetComponentsInChildren<tk2dBaseSprite>().Select(s => s.spriteName).Where(n => !string.IsNullOrEmpty(n)).ToList();
+        return names.Count > 0 ? " [" + string.Join(" ", names) + "]" : "";
     }
 
     // Colour initials for colour indices 0..9; bubble type letters for the other types (by type index:

@@ -42,8 +42,9 @@ public static partial class Builders
                 p.cloud = Build.Child(p.gameObject, "cloud", new Vector3(0, 0, -2f));
                 Build.Child<tk2dTextMesh>(p.cloud, "text").text = "Clouds";
                 Build.Fill(p, ("decos", 2));
-                var bling = Build.Child<Bling>(p.gameObject, "twinkle");
-                bling.transform.localPosition = new Vector3(1f, 1f, -1f);
+                // Beside the planet's button rather than in it, so `show` lists the button without the twinkle.
+                var bling = Build.Child<Bling>(content, "twinkle" + (i + 1));
+                bling.transform.localPosition = item.transform.localPosition + new Vector3(1f, 1f, -1f);
                 bling.bling = Build.Child<tk2dSprite>(bling.gameObject, "light");
             }
 
@@ -71,6 +72,9 @@ public static partial class Builders
             shootingStar.startPoint = new Vector2(-4f, 7f);
             shootingStar.nextPoint = new Vector2(4f, 3f);
             shootingStar.transform.position = shootingStar.startPoint;
+            var line = shootingStar.gameObject.AddComponent<Line>();
+            line.p0 = shootingStar.startPoint;
+            line.p1 = shootingStar.nextPoint;
             Build.Child<tk2dSprite>(shootingStar.gameObject, "image");
 
             Build.Fill(h);

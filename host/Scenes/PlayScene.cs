@@ -105,6 +105,10 @@ public static partial class Builders
             gm.nextShooterPos = Build.Child(g, "NextShooterPos", new Vector3(-1.6f, 2.2f, -1f));
             gm.nextShooterPos.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0.1f);
             gm.changeAniPos = Build.Child(g, "ChangeAniPos", new Vector3(-0.9f, 1.7f, -1f));
+            // The swap arrows between the next and the current bubble fade in and out (ChangeShine).
+            var changeArrows = Build.Child<ChangeShine>(gm.changeAniPos, "ChangeArrows");
+            changeArrows.arrow1 = PlaySprite(changeArrows.gameObject, "arrow1", new Vector3(-0.3f, 0.3f, 0), "change_arrow");
+            changeArrows.arrow2 = PlaySprite(changeArrows.gameObject, "arrow2", new Vector3(0.3f, -0.3f, 0), "change_arrow");
             gm.minShooterPos = Build.Child(g, "MinShooterPos", new Vector3(0, 3.4f, 0));
             gm.shooterObj = h.objShooter = PlaySprite(g, "Shooter", new Vector3(0, 2.7f, -0.5f), "shooter").gameObject;
             gm.bunny = Build.Child<SkeletonAnimation>(g, "Bunny");
@@ -160,10 +164,8 @@ public static partial class Builders
 
             // Bottom HUD (lifted above the banner by the handler): the three items.
             h.bottomUI = Build.Child(bottom, "BottomUI");
-            // The menu sits under BottomOverlay's nearer Menu (which gets the touches), so it stays off here.
             var menu = Build.Button(h.bottomUI, "Menu", root, "OnClickMenu");
             menu.transform.localPosition = new Vector3(-4.2f, 0.7f, 0);
-            menu.gameObject.SetActive(false);
             Build.Button(h.topUI, "Clear", root, "OnClickClear").transform.localPosition = new Vector3(-4.4f, -2.8f, 0);
             var types = new[] { BUBBLE_ITEM.SUPERGUIDE, BUBBLE_ITEM.RAINBOW, BUBBLE_ITEM.BOMB };
             var names = new[] { "SuperGuide", "Rainbow", "Bomb" };
