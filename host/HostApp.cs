@@ -318,8 +318,28 @@ public class HostApp
             Print(string.Format(CultureInfo.InvariantCulture, "shooter {0} next {1} at {2:0.##} {3:0.##}", Letter(gm.shooter, false),
                 gm.nextShooter != null ? Letter(gm.nextShooter, false) : '.', p.x, p.y));
         }
+        // Where to aim: the centre cell's world point and turn; cells lie sizeX apart in a row, rows sizeY
+        // apart, odd rows shifted half a cell right (before the turn).
+        var centre = gm.bubbleCenter.transform;
+        float scale = gm.bubbleRoot.transform.lossyScale.x;
+        Print(string.Format(CultureInfo.InvariantCulture, "centre (12,12) at {0:0.##} {1:0.##} turned {2:0}, cells {3:0.###} apart, rows {4:0.###}",
+            centre.position.x, centre.position.y, centre.eulerAngles.z, Coordinate.sizeX * scale, Coordinate.sizeY * scale));
         Print("score " + gm.Score);
         Print("moves " + gm.MoveCount);
+        // The score bar's lit stars, the mission targets (icon and count left, or done) and the attack warning.
+        var hud = UnityEngine.Object.FindObjectOfType<ScoreProgress>();
+        if (hud != null)
+            Print("stars " + hud.stars.Count(s => s.spriteName == "icn_star_progress"));
+        var play = UnityEngine.Object.FindObjectOfType<PlaySceneHandler>();
+        if (play == null)
+            return;
+        foreach (var target in play.mission.multiTargets.Where(t => t.activeSelf))
+        {
+            var count = target.transform.Find("Count").GetComponent<tk2dTextMesh>();
+            Print("target " + target.transform.Find("Icon").GetComponent<tk2dSprite>().spriteName + " " + (count.gameObject.activeSelf ? count.text : "done"));
+        }
+        if (play.warning.gameObject.activeInHierarchy)
+            Print("warning: attack bubbles fly in after the next shot");
     }
 
     static char Letter(Grid cell)
