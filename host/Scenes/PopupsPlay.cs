@@ -158,6 +158,7 @@ public static partial class Builders
             {
                 var pos = new Vector3((i - 1) * 1.8f, i == 1 ? 0.3f : 0f, -1f);
                 h.stars[i] = PopSprite(starRoot, "star" + (i + 1), pos, "star_big");
+                PopText(h.stars[i].gameObject, "label", new Vector3(0, 0, -0.5f), "star");
                 h.particles[i] = Build.Child<ParticleSystem>(starRoot, "particle" + (i + 1)).gameObject;
                 h.particles[i].transform.localPosition = pos + new Vector3(0, 0, -1f);
                 h.rewards[i] = Build.Child(starRoot, "reward" + (i + 1), pos + new Vector3(0, -1.2f, 0));
@@ -172,6 +173,7 @@ public static partial class Builders
             PopSprite(h.scoreRoot, "scoreLabel", Vector3.zero, "txt_score");
             h.scoreText = PopText(h.scoreRoot, "scoreText", new Vector3(3.2f, 0, 0));
             h.badgeHighScore = PopSprite(form, "badgeHighScore", new Vector3(-2.5f, -0.5f, -2f), "badge_highscore");
+            PopText(h.badgeHighScore.gameObject, "label", new Vector3(0, 0, -0.5f), "Best score!");
             var coin = PopSprite(form, "rewardCoin", new Vector3(-0.5f, -1.8f, -1f), "coin2");
             h.rewardCoinText = PopText(coin.gameObject, "rewardCoinText", new Vector3(1f, 0, 0));
 
