@@ -15,9 +15,9 @@ public static partial class Builders
             var b = go.AddComponent<Bubble>();
             b.collider = go.AddComponent<CircleCollider2D>();
             b.collider.radius = 0.4f;
-            b.bgSprite = PlaySprite(go, "bgSprite", new Vector3(0, 0, 0.1f), "crystal_bottom");
-            b.sprite = PlaySprite(go, "sprite", Vector3.zero, "bbl_red");
-            b.fgSprite = PlaySprite(go, "fgSprite", new Vector3(0, 0, -0.1f), "crystal_top");
+            b.bgSprite = SpriteAt(go, "bgSprite", new Vector3(0, 0, 0.1f), "crystal_bottom");
+            b.sprite = SpriteAt(go, "sprite", Vector3.zero, "bbl_red");
+            b.fgSprite = SpriteAt(go, "fgSprite", new Vector3(0, 0, -0.1f), "crystal_top");
             b.bgSprite.gameObject.SetActive(false);
             b.fgSprite.gameObject.SetActive(false);
             b.puddingAni = b.sprite.gameObject.AddComponent<PuddingAnimation>();
@@ -25,7 +25,7 @@ public static partial class Builders
             b.tk2dAnimator = Build.Child<tk2dSpriteAnimator>(go, "tk2dAnimator");
             Build.Add(b.tk2dAnimator.gameObject, typeof(tk2dSprite));
             b.tk2dAnimator.gameObject.SetActive(false);
-            b.blindText = PlayText(go, "blindText", new Vector3(0, 0, -0.2f));
+            b.blindText = TextAt(go, "blindText", new Vector3(0, 0, -0.2f));
             b.blindText.gameObject.SetActive(false);
             return go;
         });
@@ -37,20 +37,20 @@ public static partial class Builders
             e.bubbleMaterials = new Material[10];
             for (int i = 0; i < e.bubbleMaterials.Length; i++)
                 e.bubbleMaterials[i] = new Material("fx_bubble_" + i);
-            e.cloud = PlaySprite(go, "cloud", Vector3.zero, "fx_cloud").gameObject;
-            e.debby = PlaySprite(go, "debby", Vector3.zero, "fx_debbie").gameObject;
+            e.cloud = SpriteAt(go, "cloud", Vector3.zero, "fx_cloud").gameObject;
+            e.debby = SpriteAt(go, "debby", Vector3.zero, "fx_debbie").gameObject;
             e.clear = Build.Child(go, "clear");
             var clear = e.clear.AddComponent<EffectClear>();
             clear.sprites = new tk2dSprite[4];
             for (int i = 0; i < clear.sprites.Length; i++)
             {
                 float a = Mathf.PI * 0.5f * i + Mathf.PI * 0.25f;
-                clear.sprites[i] = PlaySprite(e.clear, "piece" + (i + 1), new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0) * 1.2f, "fx_crystal_piece");
+                clear.sprites[i] = SpriteAt(e.clear, "piece" + (i + 1), new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0) * 1.2f, "fx_crystal_piece");
             }
             clear.animation = Build.Child<SkeletonAnimation>(e.clear, "animation");
-            e.monsterClear = PlaySprite(go, "monsterClear", Vector3.zero, "fx_monster_clear").gameObject;
-            e.shoot = PlaySprite(go, "shoot", Vector3.zero, "fx_shoot").gameObject;
-            e.destroyIceBubble = PlaySprite(go, "destroyIceBubble", Vector3.zero, "fx_ice").gameObject;
+            e.monsterClear = SpriteAt(go, "monsterClear", Vector3.zero, "fx_monster_clear").gameObject;
+            e.shoot = SpriteAt(go, "shoot", Vector3.zero, "fx_shoot").gameObject;
+            e.destroyIceBubble = SpriteAt(go, "destroyIceBubble", Vector3.zero, "fx_ice").gameObject;
             e.destroyNormalBubble = Build.Child(go, "destroyNormalBubble");
             e.particleBubble = Build.Child<ParticleSystem>(e.destroyNormalBubble, "particleBubble");
             e.particleBubble.gameObject.AddComponent<Renderer>();
@@ -64,14 +64,14 @@ public static partial class Builders
         Mold("WordEffect", () =>
         {
             var go = Build.Root("WordEffect");
-            go.AddComponent<WordEffect>().image = PlaySprite(go, "image", new Vector3(0, 0, -8f), "txtfx_Great");
+            go.AddComponent<WordEffect>().image = SpriteAt(go, "image", new Vector3(0, 0, -8f), "txtfx_Great");
             return go;
         });
 
         Mold("ScorePoint", () =>
         {
             var go = Build.Root("ScorePoint");
-            go.AddComponent<ScorePoint>().text = PlayText(go, "text", new Vector3(-0.04f, 0f, -15f));
+            go.AddComponent<ScorePoint>().text = TextAt(go, "text", new Vector3(-0.04f, 0f, -15f));
             return go;
         });
 
@@ -89,7 +89,7 @@ public static partial class Builders
         {
             var go = Skeleton("CarrotBubble");
             var carrot = go.AddComponent<CarrotBubble>();
-            carrot.glow = PlaySprite(go, "glow", new Vector3(0, 0, 0.2f), "fx_glow").gameObject;
+            carrot.glow = SpriteAt(go, "glow", new Vector3(0, 0, 0.2f), "fx_glow").gameObject;
             carrot.glow.SetActive(false);
             return go;
         });

@@ -10,7 +10,7 @@ using Spine.Unity;
 
 public static partial class Builders
 {
-    static tk2dSprite PlaySprite(GameObject parent, string name, Vector3 pos, string sprite = null)
+    static tk2dSprite SpriteAt(GameObject parent, string name, Vector3 pos, string sprite = null)
     {
         var s = Build.Child<tk2dSprite>(parent, name);
         s.transform.localPosition = pos;
@@ -19,7 +19,7 @@ public static partial class Builders
         return s;
     }
 
-    static tk2dTextMesh PlayText(GameObject parent, string name, Vector3 pos, string text = "")
+    static tk2dTextMesh TextAt(GameObject parent, string name, Vector3 pos, string text = "")
     {
         var t = Build.Child<tk2dTextMesh>(parent, name);
         t.transform.localPosition = pos;
@@ -54,11 +54,11 @@ public static partial class Builders
             gm.cam = Build.MainCamera(root);
 
             // Backdrops: sky behind everything, ground and prop on the screen bottom.
-            h.bg = PlaySprite(root, "bg", new Vector3(0, 0, 20f), "bg_sky_green");
+            h.bg = SpriteAt(root, "bg", new Vector3(0, 0, 20f), "bg_sky_green");
             h.bg.SpriteSize = new Vector2(10f, 2f * half);
             var bottom = Build.Child(root, "bottom", new Vector3(0, -half, 0));
-            h.ground = PlaySprite(bottom, "ground", new Vector3(0, -0.1f, 1f), "bg_ground_forest");
-            h.bgObj = PlaySprite(root, "bgObj", new Vector3(3f, -4f, 15f), "obj_carrot");
+            h.ground = SpriteAt(bottom, "ground", new Vector3(0, -0.1f, 1f), "bg_ground_forest");
+            h.bgObj = SpriteAt(root, "bgObj", new Vector3(3f, -4f, 15f), "obj_carrot");
             h.bgObjCheesemoon = Build.Child(root, "bgObjCheesemoon", new Vector3(-3f, 5f, 15f));
             h.bgObjTerra = Build.Child(root, "bgObjTerra", new Vector3(-3f, 5f, 15f));
             h.bgObjCampIsland = Build.Child(root, "bgObjCampIsland", new Vector3(-3f, 5f, 15f));
@@ -107,15 +107,15 @@ public static partial class Builders
             gm.changeAniPos = Build.Child(g, "ChangeAniPos", new Vector3(-0.9f, 1.7f, -1f));
             // The swap arrows between the next and the current bubble fade in and out (ChangeShine).
             var changeArrows = Build.Child<ChangeShine>(gm.changeAniPos, "ChangeArrows");
-            changeArrows.arrow1 = PlaySprite(changeArrows.gameObject, "arrow1", new Vector3(-0.3f, 0.3f, 0), "change_arrow");
-            changeArrows.arrow2 = PlaySprite(changeArrows.gameObject, "arrow2", new Vector3(0.3f, -0.3f, 0), "change_arrow");
+            changeArrows.arrow1 = SpriteAt(changeArrows.gameObject, "arrow1", new Vector3(-0.3f, 0.3f, 0), "change_arrow");
+            changeArrows.arrow2 = SpriteAt(changeArrows.gameObject, "arrow2", new Vector3(0.3f, -0.3f, 0), "change_arrow");
             gm.minShooterPos = Build.Child(g, "MinShooterPos", new Vector3(0, 3.4f, 0));
-            gm.shooterObj = h.objShooter = PlaySprite(g, "Shooter", new Vector3(0, 2.7f, -0.5f), "shooter").gameObject;
+            gm.shooterObj = h.objShooter = SpriteAt(g, "Shooter", new Vector3(0, 2.7f, -0.5f), "shooter").gameObject;
             gm.bunny = Build.Child<SkeletonAnimation>(g, "Bunny");
             gm.bunny.transform.localPosition = new Vector3(-3f, 2.4f, -1f);
             gm.drawLine = Build.Child<DrawLine>(g, "DrawLine");
             gm.drawLine.cam = gm.cam;
-            gm.drawLine.pointer = PlaySprite(gm.drawLine.gameObject, "pointer", Vector3.zero, "guideline_ivory").gameObject;
+            gm.drawLine.pointer = SpriteAt(gm.drawLine.gameObject, "pointer", Vector3.zero, "guideline_ivory").gameObject;
             gm.drawLine.pointer.SetActive(false);
             // One tk2d item on the next bubble sends the down, up and click messages.
             var change = Build.Button(gm.nextShooterPos, "ChangeBubble", root, "OnClickChangeBubble");
@@ -124,14 +124,14 @@ public static partial class Builders
 
             // Top HUD: backdrop, score bar with stars and moves, mission targets, attack warning.
             h.topUI = Build.Child(root, "TopUI", new Vector3(0, half, -5f));
-            var topBG = PlaySprite(h.topUI, "TopBG", new Vector3(0, -1.2f, 1f), "bg_top");
+            var topBG = SpriteAt(h.topUI, "TopBG", new Vector3(0, -1.2f, 1f), "bg_top");
             topBG.SpriteSize = new Vector2(10f, 2.4f);
             h.topBG = topBG.GetComponent<Renderer>();
             var sp = Build.Child<ScoreProgress>(h.topUI, "ScoreProgress");
             sp.transform.localPosition = new Vector3(-2.2f, -0.8f, 0);
             h.scoreProgress = sp.gameObject;
-            sp.scoreText = PlayText(sp.gameObject, "ScoreText", new Vector3(0, 0.4f, -1f), "0");
-            sp.moveText = PlayText(h.topUI, "MoveText", new Vector3(0.3f, -0.9f, -1f));
+            sp.scoreText = TextAt(sp.gameObject, "ScoreText", new Vector3(0, 0.4f, -1f), "0");
+            sp.moveText = TextAt(h.topUI, "MoveText", new Vector3(0.3f, -0.9f, -1f));
             sp.progressFg = Build.Child<tk2dSlicedSprite>(sp.gameObject, "ProgressFg");
             sp.progressFg.transform.localPosition = new Vector3(-2.1f, -0.2f, -0.5f);
             sp.stars = new tk2dSprite[3];
@@ -139,7 +139,7 @@ public static partial class Builders
             sp.particles = new GameObject[3];
             for (int i = 0; i < 3; i++)
             {
-                sp.stars[i] = PlaySprite(sp.gameObject, "Star" + (i + 1), new Vector3(2.25f, -0.2f, -1f), "icn_star_empty_progress");
+                sp.stars[i] = SpriteAt(sp.gameObject, "Star" + (i + 1), new Vector3(2.25f, -0.2f, -1f), "icn_star_empty_progress");
                 sp.aniStars[i] = Build.Child<SkeletonAnimation>(sp.stars[i].gameObject, "AniStar");
                 sp.aniStars[i].gameObject.SetActive(false);
                 sp.particles[i] = Build.Child(sp.stars[i].gameObject, "Particle");
@@ -151,15 +151,15 @@ public static partial class Builders
             for (int i = 0; i < 4; i++)
             {
                 var slot = Build.Child(h.mission.gameObject, "Target" + (i + 1));
-                PlaySprite(slot, "Icon", Vector3.zero);
-                PlayText(slot, "Count", new Vector3(0.3f, -0.3f, -1f));
-                PlaySprite(slot, "CompleteIcon", new Vector3(0.3f, -0.3f, -1f), "icon_check");
-                PlaySprite(slot, "Shadow", new Vector3(-0.07f, -0.3f, 0.1f), "shadow");
-                PlayText(slot, "BlindText", new Vector3(0, 0, -0.5f));
+                SpriteAt(slot, "Icon", Vector3.zero);
+                TextAt(slot, "Count", new Vector3(0.3f, -0.3f, -1f));
+                SpriteAt(slot, "CompleteIcon", new Vector3(0.3f, -0.3f, -1f), "icon_check");
+                SpriteAt(slot, "Shadow", new Vector3(-0.07f, -0.3f, 0.1f), "shadow");
+                TextAt(slot, "BlindText", new Vector3(0, 0, -0.5f));
                 slot.SetActive(false);
                 h.mission.multiTargets[i] = slot;
             }
-            h.warning = PlaySprite(h.topUI, "Warning", new Vector3(0, -3f, -1f), "icn_warning").gameObject.AddComponent<PuddingAnimation>();
+            h.warning = SpriteAt(h.topUI, "Warning", new Vector3(0, -3f, -1f), "icn_warning").gameObject.AddComponent<PuddingAnimation>();
             h.tutoWarningPos = Build.Child(h.topUI, "TutoWarningPos", new Vector3(0, -3f, -1f));
 
             // Bottom HUD (lifted above the banner by the handler): the three items.
@@ -177,12 +177,12 @@ public static partial class Builders
                 button.transform.localPosition = new Vector3(1.8f + 1.2f * i, 0.7f, 0);
                 var item = button.gameObject.AddComponent<PlayItem>();
                 item.type = types[i];
-                item.icon = PlaySprite(item.gameObject, "icon", Vector3.zero, "icon_lock");
-                item.countBg = PlaySprite(item.gameObject, "countBg", new Vector3(0.35f, -0.35f, -0.1f), "item_count_bg");
-                item.countText = PlayText(item.countBg.gameObject, "countText", new Vector3(0, 0, -0.1f));
-                item.plus = PlaySprite(item.countBg.gameObject, "plus", new Vector3(0, 0, -0.1f), "item_plus").gameObject;
+                item.icon = SpriteAt(item.gameObject, "icon", Vector3.zero, "icon_lock");
+                item.countBg = SpriteAt(item.gameObject, "countBg", new Vector3(0.35f, -0.35f, -0.1f), "item_count_bg");
+                item.countText = TextAt(item.countBg.gameObject, "countText", new Vector3(0, 0, -0.1f));
+                item.plus = SpriteAt(item.countBg.gameObject, "plus", new Vector3(0, 0, -0.1f), "item_plus").gameObject;
                 h.items[i] = item;
-                h.itemSelectEffects[i] = PlaySprite(item.gameObject, "selectEffect", new Vector3(0, 0, 0.1f), "item_select").gameObject;
+                h.itemSelectEffects[i] = SpriteAt(item.gameObject, "selectEffect", new Vector3(0, 0, 0.1f), "item_select").gameObject;
             }
 
             Build.Fill(h);

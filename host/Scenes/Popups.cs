@@ -17,7 +17,7 @@ public static partial class Builders
         var root = Build.Root(name);
         root.transform.localPosition = new Vector3(0, 0, PopupZ);
         var h = root.AddComponent<T>();
-        PopCurtain(h, PopSprite(root, "curtain", Vector3.zero).gameObject);
+        PopCurtain(h, SpriteAt(root, "curtain", Vector3.zero).gameObject);
         form = Build.Child(root, "form", new Vector3(0, 0, -1f));
         root.AddComponent<StretcherForm>().form = form;
         if (slide)
@@ -36,23 +36,6 @@ public static partial class Builders
         var field = h.GetType().GetField("curtain", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
         if (field != null)
             field.SetValue(h, curtain);
-    }
-
-    static tk2dSprite PopSprite(GameObject parent, string name, Vector3 pos, string sprite = null)
-    {
-        var s = Build.Child<tk2dSprite>(parent, name);
-        s.transform.localPosition = pos;
-        if (sprite != null)
-            s.spriteName = sprite;
-        return s;
-    }
-
-    static tk2dTextMesh PopText(GameObject parent, string name, Vector3 pos, string text = "")
-    {
-        var t = Build.Child<tk2dTextMesh>(parent, name);
-        t.transform.localPosition = pos;
-        t.text = text;
-        return t;
     }
 
     // A button whose image springs on press (JellyButtonTween on its child image).
@@ -92,7 +75,7 @@ public static partial class Builders
         {
             var h = PopRoot<QuitPopupHandler>("QuitPopup", out var form);
             Build.Child<tk2dSlicedSprite>(form, "bg");
-            PopText(form, "message", new Vector3(0, 1f, -1f), "Do you want to quit?");
+            TextAt(form, "message", new Vector3(0, 1f, -1f), "Do you want to quit?");
             PopButtons(h, form, -1.5f);
             Build.Fill(h);
         });
@@ -101,9 +84,9 @@ public static partial class Builders
         {
             var h = PopRoot<StorePopupHandler>("StorePopup", out var form);
             Build.Child<tk2dSlicedSprite>(form, "bg");
-            PopText(form, "title", new Vector3(0, 6f, -1f), "Store");
-            var coin = PopSprite(form, "coin", new Vector3(-1f, 4.8f, -1f), "coin2");
-            h.coinCount = PopText(coin.gameObject, "coinCount", new Vector3(1f, 0, 0));
+            TextAt(form, "title", new Vector3(0, 6f, -1f), "Store");
+            var coin = SpriteAt(form, "coin", new Vector3(-1f, 4.8f, -1f), "coin2");
+            h.coinCount = TextAt(coin.gameObject, "coinCount", new Vector3(1f, 0, 0));
             h.scroll = Build.Child<tk2dUIScrollableArea>(form, "scroll");
             h.scroll.transform.localPosition = new Vector3(0, 4f, -1f);
             h.scroll.contentContainer = Build.Child(h.scroll.gameObject, "content");
@@ -117,7 +100,7 @@ public static partial class Builders
                 item.sendMessageTarget = item.gameObject;
                 h.storeItems[i] = item.gameObject.AddComponent<StoreItem>();
                 h.storeItems[i].iap = iaps[i];
-                PopText(item.gameObject, "label", new Vector3(0, 0, -1f), iaps[i]);
+                TextAt(item.gameObject, "label", new Vector3(0, 0, -1f), iaps[i]);
             }
             PopButtons(h, form, -6.5f);
             Build.Fill(h);
@@ -128,8 +111,8 @@ public static partial class Builders
             var root = Build.Root("MenuPopup");
             root.transform.localPosition = new Vector3(0, -HostApp.OrthographicSize, PopupZ);
             var h = root.AddComponent<MenuPopupHandler>();
-            h.bg = PopSprite(root, "bg", new Vector3(0, HostApp.OrthographicSize, 1f)).gameObject;
-            PopCurtain(h, PopSprite(root, "curtain", new Vector3(0, HostApp.OrthographicSize, -20f)).gameObject);
+            h.bg = SpriteAt(root, "bg", new Vector3(0, HostApp.OrthographicSize, 1f)).gameObject;
+            PopCurtain(h, SpriteAt(root, "curtain", new Vector3(0, HostApp.OrthographicSize, -20f)).gameObject);
             h.bottomUI = Build.Child(root, "bottomUI");
             // The menu button (where the bottom overlay's is) closes; the others fan out from it.
             var buttons = PopButtons(h, h.bottomUI, 0.8f);
@@ -155,15 +138,15 @@ public static partial class Builders
         {
             var h = PopRoot<NotEnoughStarPopupHandler>("NotEnoughStarPopup", out var form);
             Build.Child<tk2dSlicedSprite>(form, "bg");
-            PopText(form, "title", new Vector3(0, 3f, -1f), "Not enough stars");
+            TextAt(form, "title", new Vector3(0, 3f, -1f), "Not enough stars");
             h.textRoot = Build.Child(form, "textRoot").transform;
-            var star = PopSprite(h.textRoot.gameObject, "star", new Vector3(3.5f, 0, 0), "star");
+            var star = SpriteAt(h.textRoot.gameObject, "star", new Vector3(3.5f, 0, 0), "star");
             star.gameObject.AddComponent<AnimateScaleUpAndDown>();
-            h.requireStarCountText = PopText(h.textRoot.gameObject, "requireStarCountText", new Vector3(4.32f, 0, 0));
-            h.text = PopText(h.textRoot.gameObject, "text", Vector3.zero, "more stars needed");
+            h.requireStarCountText = TextAt(h.textRoot.gameObject, "requireStarCountText", new Vector3(4.32f, 0, 0));
+            h.text = TextAt(h.textRoot.gameObject, "text", Vector3.zero, "more stars needed");
             var buttons = PopButtons(h, form, -2.5f);
-            h.price = PopText(buttons["UnlockNow"], "price", new Vector3(0.3f, 0, -1f));
-            PopSprite(buttons["UnlockNow"], "coin", new Vector3(-0.6f, 0, -1f), "coin2");
+            h.price = TextAt(buttons["UnlockNow"], "price", new Vector3(0.3f, 0, -1f));
+            SpriteAt(buttons["UnlockNow"], "coin", new Vector3(-0.6f, 0, -1f), "coin2");
             Build.Fill(h);
         });
 
@@ -171,10 +154,10 @@ public static partial class Builders
         {
             var h = PopRoot<RewardPopupHandler>("RewardPopup", out var form);
             Build.Child<tk2dSlicedSprite>(form, "bg");
-            PopText(form, "title", new Vector3(0, 3f, -1f), "Planet cleared!");
-            PopSprite(form, "shine", new Vector3(0, 1f, -0.5f), "fx_shine").gameObject.AddComponent<AnimateShine>();
-            PopSprite(form, "coin", new Vector3(0, 1f, -1f), "coin2").gameObject.AddComponent<AnimateScaleUpAndDown>();
-            h.coinCount = PopText(form, "coinCount", new Vector3(0, -0.5f, -1f));
+            TextAt(form, "title", new Vector3(0, 3f, -1f), "Planet cleared!");
+            SpriteAt(form, "shine", new Vector3(0, 1f, -0.5f), "fx_shine").gameObject.AddComponent<AnimateShine>();
+            SpriteAt(form, "coin", new Vector3(0, 1f, -1f), "coin2").gameObject.AddComponent<AnimateScaleUpAndDown>();
+            h.coinCount = TextAt(form, "coinCount", new Vector3(0, -0.5f, -1f));
             PopButtons(h, form, -2.5f);
             Build.Fill(h);
         });
@@ -183,7 +166,7 @@ public static partial class Builders
         {
             var h = PopRoot<SevenDaysPopupHandler>("SevenDaysPopup", out var form);
             Build.Child<tk2dSlicedSprite>(form, "bg");
-            PopText(form, "title", new Vector3(0, 6f, -1f), "7 days reward");
+            TextAt(form, "title", new Vector3(0, 6f, -1f), "7 days reward");
             var calendar = Build.Child(form, "calendar", new Vector3(0, 2f, -1f));
             h.days = new RewardItem[7];
             for (int i = 0; i < 7; i++)
@@ -194,29 +177,29 @@ public static partial class Builders
                 day.fg = Build.Child<tk2dSlicedSprite>(day.gameObject, "fg");
                 // The gift box day shows the box where the others show their item icon.
                 if (i < 6)
-                    day.icon = PopSprite(day.gameObject, "icon", new Vector3(0, 0.2f, -1f));
+                    day.icon = SpriteAt(day.gameObject, "icon", new Vector3(0, 0.2f, -1f));
                 else
                     day.box = (Spine.Unity.SkeletonAnimation)Build.Add(Build.Child(day.gameObject, "box", new Vector3(0, 0.2f, -1f)), typeof(Spine.Unity.SkeletonAnimation));
-                day.check = PopSprite(day.gameObject, "check", new Vector3(0, 0.2f, -2f), "icon_check");
-                day.countRoot = PopSprite(day.gameObject, "countRoot", new Vector3(0, -0.6f, -1f));
-                day.countText = PopText(day.countRoot.gameObject, "countText", Vector3.zero);
-                day.dayText = PopText(day.gameObject, "dayText", new Vector3(0, 0.9f, -1f));
+                day.check = SpriteAt(day.gameObject, "check", new Vector3(0, 0.2f, -2f), "icon_check");
+                day.countRoot = SpriteAt(day.gameObject, "countRoot", new Vector3(0, -0.6f, -1f));
+                day.countText = TextAt(day.countRoot.gameObject, "countText", Vector3.zero);
+                day.dayText = TextAt(day.gameObject, "dayText", new Vector3(0, 0.9f, -1f));
             }
             var buttons = PopButtons(h, form, -6.5f);
 
             // Today's reward, shown by Get: the item (or the gift box bursting), its count, the paper and OK.
             h.rewardRoot = Build.Child(form, "rewardRoot", new Vector3(0, 0, -3f));
             h.rewardAni = Build.Child(h.rewardRoot, "rewardAni");
-            PopSprite(h.rewardAni, "shine", new Vector3(0, 0.5f, 0.5f), "fx_shine").gameObject.AddComponent<AnimateShine>();
-            h.rewardIcon = PopSprite(h.rewardAni, "rewardIcon", new Vector3(0, 0, -3f));
+            SpriteAt(h.rewardAni, "shine", new Vector3(0, 0.5f, 0.5f), "fx_shine").gameObject.AddComponent<AnimateShine>();
+            h.rewardIcon = SpriteAt(h.rewardAni, "rewardIcon", new Vector3(0, 0, -3f));
             h.rewardBox = (Spine.Unity.SkeletonAnimation)Build.Add(Build.Child(h.rewardAni, "rewardBox"), typeof(Spine.Unity.SkeletonAnimation));
             h.rewardTextRoot = Build.Child(h.rewardAni, "rewardTextRoot").transform;
-            PopSprite(h.rewardTextRoot.gameObject, "get", Vector3.zero, "txt_get");
-            h.rewardCount = PopText(h.rewardTextRoot.gameObject, "rewardCount", new Vector3(3.15f, 0, -1f));
-            h.rewardText = PopText(h.rewardTextRoot.gameObject, "rewardText", new Vector3(4f, 0, -1f));
+            SpriteAt(h.rewardTextRoot.gameObject, "get", Vector3.zero, "txt_get");
+            h.rewardCount = TextAt(h.rewardTextRoot.gameObject, "rewardCount", new Vector3(3.15f, 0, -1f));
+            h.rewardText = TextAt(h.rewardTextRoot.gameObject, "rewardText", new Vector3(4f, 0, -1f));
             h.coloredPaper = Build.Child(h.rewardRoot, "coloredPaper", new Vector3(0, 2f, -1f));
             var bling = Build.Child<Bling>(h.coloredPaper, "twinkle");
-            bling.bling = PopSprite(bling.gameObject, "light", Vector3.zero);
+            bling.bling = SpriteAt(bling.gameObject, "light", Vector3.zero);
             h.btnOK = buttons["OK"];
             h.btnOK.transform.SetParent(h.rewardRoot.transform, false);
             h.btnOK.transform.localPosition = new Vector3(0, -4f, -1f);
