@@ -7,7 +7,10 @@ public class StartTests
     public void BootOpensTheMainScreenAndUnlocksPlanetOne()
     {
         var run = new GameRun();
+        var progress = UnityEngine.Object.FindObjectOfType<tk2dProgress>();
         string screen = run.Do("wait 3", "show");
+
+        Assert.Equal(100f, progress.Percent);
 
         Assert.Contains("scene MainScene", screen);
         Assert.Contains("button MainScene/form/Play", screen);
