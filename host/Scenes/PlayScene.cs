@@ -27,6 +27,22 @@ public static partial class Builders
         return t;
     }
 
+    // The four mission target slots, with the children Mission finds by name.
+    static void MissionSlots(Mission mission, string name, float countOffset)
+    {
+        mission.multiTargets = new GameObject[4];
+        for (int i = 0; i < 4; i++)
+        {
+            var slot = Build.Child(mission.gameObject, name + (i + 1));
+            SpriteAt(slot, "Icon", Vector3.zero);
+            TextAt(slot, "Count", new Vector3(countOffset, -countOffset, -1f));
+            SpriteAt(slot, "CompleteIcon", new Vector3(countOffset, -countOffset, -1f), "icon_check");
+            SpriteAt(slot, "Shadow", new Vector3(-0.07f, -0.3f, 0.1f), "shadow");
+            TextAt(slot, "BlindText", new Vector3(0, 0, -0.5f));
+            mission.multiTargets[i] = slot;
+        }
+    }
+
     // A wall: its inner face lies on the object's position, the box extends outwards by `outward`.
     static GameObject Wall(GameObject parent, string name, Vector3 pos, Vector2 outward, bool solid = true)
     {
@@ -147,18 +163,9 @@ public static partial class Builders
             }
             h.mission = sp.mission = Build.Child<Mission>(h.topUI, "Mission");
             h.mission.transform.localPosition = new Vector3(2.8f, -1.1f, -1f);
-            h.mission.multiTargets = new GameObject[4];
-            for (int i = 0; i < 4; i++)
-            {
-                var slot = Build.Child(h.mission.gameObject, "Target" + (i + 1));
-                SpriteAt(slot, "Icon", Vector3.zero);
-                TextAt(slot, "Count", new Vector3(0.3f, -0.3f, -1f));
-                SpriteAt(slot, "CompleteIcon", new Vector3(0.3f, -0.3f, -1f), "icon_check");
-                SpriteAt(slot, "Shadow", new Vector3(-0.07f, -0.3f, 0.1f), "shadow");
-                TextAt(slot, "BlindText", new Vector3(0, 0, -0.5f));
+            MissionSlots(h.mission, "Target", 0.3f);
+            foreach (var slot in h.mission.multiTargets)
                 slot.SetActive(false);
-                h.mission.multiTargets[i] = slot;
-            }
             h.warning = SpriteAt(h.topUI, "Warning", new Vector3(0, -3f, -1f), "icn_warning").gameObject.AddComponent<PuddingAnimation>();
             h.tutoWarningPos = Build.Child(h.topUI, "TutoWarningPos", new Vector3(0, -3f, -1f));
 

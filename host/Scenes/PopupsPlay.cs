@@ -37,18 +37,7 @@ public static partial class Builders
             TextAt(form, "text", new Vector3(0, 1f, -1f), "Ready!");
             h.mission = Build.Child<Mission>(form, "mission");
             h.mission.transform.localPosition = new Vector3(0, -0.8f, -1f);
-            // Four target slots with the children Mission finds by name.
-            h.mission.multiTargets = new GameObject[4];
-            for (int i = 0; i < 4; i++)
-            {
-                var slot = Build.Child(h.mission.gameObject, "target" + (i + 1));
-                SpriteAt(slot, "Icon", Vector3.zero);
-                TextAt(slot, "Count", new Vector3(0.4f, -0.4f, -1f));
-                SpriteAt(slot, "CompleteIcon", new Vector3(0.4f, -0.4f, -1f), "icon_check");
-                SpriteAt(slot, "Shadow", new Vector3(-0.07f, -0.3f, 0.1f));
-                TextAt(slot, "BlindText", new Vector3(0, 0, -0.5f));
-                h.mission.multiTargets[i] = slot;
-            }
+            MissionSlots(h.mission, "target", 0.4f);
             Build.Fill(h);
         });
 
