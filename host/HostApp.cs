@@ -152,9 +152,15 @@ public class HostApp
         var popups = global::Scene.Popups;
         if (popups.Count > 0)
             candidates.AddRange(Live<tk2dUIItem>(new[] { RootOf(popups[popups.Count - 1]) }));
-        candidates.AddRange(Live<tk2dUIItem>(global::Scene.Overlays.Select(RootOf).ToArray()));
-        candidates.AddRange(UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().Where(i => i.gameObject.activeInHierarchy));
-        var matches = candidates.Where(i => i != null && i.gameObject.name == name).ToList();
+        // The top popup's curtain covers the rest, but for a tutorial without background, which lets
+        // touches through to the play scene (GameManager).
+        var tutorial = UnityEngine.Object.FindObjectOfType<TutorialPopupHandler>();
+        if (popups.Count == 0 || (popups[popups.Count - 1] == "TutorialPopup" && tutorial != null && !tutorial.curtainBg.activeSelf))
+        {
+            candidates.AddRange(Live<tk2dUIItem>(global::Scene.Overlays.Select(RootOf).ToArray()));
+            candidates.AddRange(UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().Where(i => i.gameObject.activeInHierarchy));
+        }
+        var matches = candidates.Where(i => i != null && (i.gameObject.name == name || PathOf(i.transform) == name)).ToList();
         var item = matches.FirstOrDefault(Responds);
         if (item == null)
         {
@@ -263,6 +269,12 @@ public class HostApp
             Print("text " + PathOf(t.transform) + ": " + t.text);
         foreach (var b in Live<tk2dUIItem>(roots))
             Print("button " + PathOf(b.transform) + (Responds(b) ? "" : " (disabled)") + Sprites(b));
+        foreach (var p in Live<tk2dProgress>(roots))
+            Print(string.Format(CultureInfo.InvariantCulture, "progress {0}: {1:0}%", PathOf(p.transform), p.Percent));
+        foreach (var music in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(m => m.loop && m.isPlaying))
+            Print("music " + music.clip.name);
+        foreach (var d in Live<MonoBehaviour>(roots).Where(m => m.enabled && Decor.Contains(m.GetType())))
+            Print("decor " + PathOf(d.transform) + ": " + Pose(d));
         // The level editor draws with UI images: its labels, then the cells that hold something.
         var le = UnityEngine.Object.FindObjectOfType<LevelEditorSceneHandler>();
         if (le == null || LEHelper.Cells == null)
@@ -274,6 +286,20 @@ public class HostApp
             PrintCell(cell);
     }
 
+    // Job 16's decor, and what each one moves, turns, scales or fades.
+    static readonly Type[] Decor = { typeof(BezierSpline), typeof(SplineDecorator), typeof(SplineWalker), typeof(LinePoint), typeof(AnimateShine),
+        typeof(Bling), typeof(ChangeShine), typeof(AnimateFadeScale), typeof(AnimateMainStar), typeof(AnimateScaleUpAndDown),
+        typeof(JellyButtonTween), typeof(StretcherForm), typeof(EffectClear) };
+
+    static string Pose(MonoBehaviour d)
+    {
+        var t = d is Bling b ? b.bling.transform : d is ChangeShine c ? c.arrow1.transform : d is JellyButtonTween j ? j.target
+            : d is StretcherForm f ? f.form.transform : d is EffectClear e ? e.sprites[0].transform : d.transform;
+        var sprite = t.GetComponentInChildren<tk2dBaseSprite>();
+        return string.Format(CultureInfo.InvariantCulture, "pos {0:0.##} {1:0.##}, turn {2:0}, scale {3:0.##}, alpha {4:0.##}",
+            t.position.x, t.position.y, t.eulerAngles.z, t.localScale.x, sprite != null ? sprite.color.a : 1f);
+    }
+
     // The images the game chose for a button (its active sprites that have a name), e.g. a level slot's
     // background, badge and stars: " [btn_clear_lv icn_star_lvscene ...]".
     static string Sprites(tk2dUIItem button)
@@ -283,7 +309,7 @@ public class HostApp
     }
 
     // Colour initials for colour indices 0..9; bubble type letters for the other types (by type index:
-    // 0 clear crystal, 1 boss (Debby), 3 rock, 5 bulb, 6 rainbow, 7 bomb, 8 carrot, 9 wood).
+    // 0 clear crystal, 1 boss (Debby), 3 rock, 5 bulb (Q while off), 6 rainbow, 7 bomb, 8 carrot, 9 wood).
     // A covered bubble (ice, space) prints in lower case; '+' is a cell of a big centre bubble.
     const string Colours = "RYMBPKLIOD";
     const string Types = "CXNSMUWTVH";
@@ -352,7 +378,7 @@ public class HostApp
 
     static char Letter(Bubble b, bool covered)
     {
-        char ch = b.typeIndex == 2 && b.colorIndex >= 0 && b.colorIndex < Colours.Length ? Colours[b.colorIndex]
+        char ch = b.typeIndex == 5 && !b.bulbOn ? 'Q' : b.typeIndex == 2 && b.colorIndex >= 0 && b.colorIndex < Colours.Length ? Colours[b.colorIndex]
             : b.typeIndex >= 0 && b.typeIndex < Types.Length ? Types[b.typeIndex] : '?';
         return covered ? char.ToLowerInvariant(ch) : ch;
     }

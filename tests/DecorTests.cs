@@ -48,6 +48,8 @@ public class DecorTests
         var main = Find<MainSceneHandler>();
         AllChange(run, 1.5f, ("AnimateScaleUpAndDown", main.logo), ("AnimateShine", Find<AnimateShine>()),
             ("AnimateMainStar", Find<AnimateMainStar>("star1")), ("BezierSpline path", main.spaceship), ("SplineWalker", Find<SplineWalker>()));
+        string Shine() => run.Do("show").Split('\n').Single(l => l.StartsWith("decor MainScene/form/shine:"));
+        Assert.NotEqual(Shine(), run.Do("wait 0.5") + Shine());
         Assert.Equal(main.path.GetPoint(1f), main.spaceship.transform.position);
 
         // A popup's form keeps its size on a tall screen; a popup button springs when pressed.
@@ -68,7 +70,7 @@ public class DecorTests
         var level = DataContainer<Root>.Data.packages[0].levels[0];
         level.record.isClear = true;
         level.SaveContext();
-        run.Do("open MainScene", "wait 2", "tap Play", "wait 2");
+        run.Do("wait 6", "tap Close", "wait 1", "open MainScene", "wait 2", "tap Play", "wait 2");
         Assert.Contains("scene PackageScene", run.Do("show"));
         AllChange(run, 2f, ("Bling", Find<Bling>().bling), ("LinePoint", Find<LinePoint>()));
         var decorator = Find<SplineDecorator>();

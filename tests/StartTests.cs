@@ -14,6 +14,7 @@ public class StartTests
 
         Assert.Contains("scene MainScene", screen);
         Assert.Contains("button MainScene/form/Play", screen);
+        Assert.Contains("music bg_mainTheme", screen);
         Assert.True(PriveLio.Context.AdManager.Running);
         Assert.False(DataContainer<Root>.Data.packages[0].record.isLock);
 
@@ -27,6 +28,7 @@ public class StartTests
         var run = new GameRun();
         run.Do("wait 3");
         Assert.Contains("popup QuitPopup", run.Do("key escape", "wait 1", "show"));
+        Assert.Equal("no button Play\n", run.Do("tap Play"));
         Assert.DoesNotContain("popup QuitPopup", run.Do("tap Close", "wait 1", "show"));
 
         string play = run.Do("tap Play", "wait 3", "show");

@@ -38,7 +38,7 @@ public static partial class Builders
             h.scrollPage.listener = h;
 
             var buttons = Build.Child(root, "buttons", new Vector3(0, -6f, -1f));
-            ClickButtons(h, buttons);
+            ClickButtons(h, buttons, "OnClickClear");
             h.prevPage = buttons.transform.Find("PrevPage").gameObject;
             h.nextPage = buttons.transform.Find("NextPage").gameObject;
             h.prevPage.transform.localPosition = new Vector3(-4f, 0, 0);

@@ -65,8 +65,7 @@ public static partial class Builders
             decorator.frequency = 12;
             decorator.items = new[] { dot.transform };
             decorator.Build();
-            var curve = Build.Child<BezierCurve>(content, "curve");
-            curve.Reset();
+            dot.gameObject.SetActive(false);
 
             var shootingStar = Build.Child<LinePoint>(root, "shootingStar");
             shootingStar.startPoint = new Vector2(-4f, 7f);

@@ -173,7 +173,6 @@ public static partial class Builders
             h.bottomUI = Build.Child(bottom, "BottomUI");
             var menu = Build.Button(h.bottomUI, "Menu", root, "OnClickMenu");
             menu.transform.localPosition = new Vector3(-4.2f, 0.7f, 0);
-            Build.Button(h.topUI, "Clear", root, "OnClickClear").transform.localPosition = new Vector3(-4.4f, -2.8f, 0);
             var types = new[] { BUBBLE_ITEM.SUPERGUIDE, BUBBLE_ITEM.RAINBOW, BUBBLE_ITEM.BOMB };
             var names = new[] { "SuperGuide", "Rainbow", "Bomb" };
             h.items = new PlayItem[3];
