@@ -80,9 +80,13 @@ public class PlayTests
     {
         var run = FirstLevel();
         // The first red shot pops the red group: six reds collected clear the level; the 24 moves left pay 500 each.
-        Assert.DoesNotContain("TutorialPopup", run.Do(Aim(10, 12), "wait 2", "show"));
+        // The first shot's tutorial message stays over the ribbon; ClearPopup follows its OK.
+        Assert.Contains("popup TutorialPopup", run.Do(Aim(10, 12), "wait 2", "show"));
         Assert.Contains("popup ClearRibbonPopup", run.Do("wait 3", "show"));
-        string screen = run.Do("wait 5", "show", "board");
+        string screen = run.Do("wait 3", "show");
+        Assert.Contains("popup TutorialPopup", screen);
+        Assert.DoesNotContain("popup ClearPopup", screen);
+        screen = run.Do("tap OK", "wait 2", "show", "board");
         Assert.Contains("popup ClearPopup", screen);
         Assert.Contains("stageText: Level 1", screen);
         Assert.Contains("scoreText: 14,000", screen);
@@ -96,7 +100,7 @@ public class PlayTests
         // Retry: no coins for stars already won, no badge for the same score.
         run.Do("tap Retry", "wait 5", "tap Close", "wait 1");
         Assert.Contains("moves 25", run.Do("board"));
-        screen = run.Do(Aim(10, 12), "wait 8", "show");
+        screen = run.Do(Aim(10, 12), "wait 8", "tap OK", "wait 2", "show");
         Assert.Contains("popup ClearPopup", screen);
         Assert.DoesNotContain("Best score!", screen);
         Assert.Equal(10, Wallet.GetItemCount("coin"));

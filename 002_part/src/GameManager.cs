@@ -161,18 +161,18 @@ public class GameManager : MonoBehaviour
 		{
 			moveCount = value;
 
+			Show1LevelTutorial();
+
 			if (onChangeMove != null)
 				onChangeMove(moveCount);
 
-			// When the last move is used or the level is already over, nothing beyond onChangeMove
-			// runs, so clear or fail can never fire twice from one change.
+			// When the last move is used or the level is already over, nothing beyond the tutorial
+			// check and onChangeMove runs, so clear or fail can never fire twice from one change.
 			if (TotalMoveCount == moveCount || State == GAMESTATE.OVER)
 				return;
 
 			if (!IsClear())
 			{
-				Show1LevelTutorial();
-
 				if (moveCount <= 0)
 				{
 					// Game Over
