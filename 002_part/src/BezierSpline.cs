@@ -94,14 +94,4 @@ public class BezierSpline : MonoBehaviour {
 		}
 		return GetPoint(1f);
 	}
-
-	/// <summary>
-	/// Default: one straight curve along x, like BezierCurve.
-	/// </summary>
-	public void Reset () {
-		points = new Vector3[] {
-			new Vector3(1f, 0f, 0f), new Vector3(2f, 0f, 0f), new Vector3(3f, 0f, 0f), new Vector3(4f, 0f, 0f)
-		};
-		loop = false;
-	}
 }

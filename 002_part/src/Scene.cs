@@ -42,7 +42,6 @@ public static class Scene
 
     /// <summary> Set by Lock, cleared by Unlock; the back key is ignored meanwhile. </summary>
     public static bool IsLocked { get; private set; }
-    public static string LockMessage { get; private set; }
 
     static Entry current;
     static List<Entry> popups = new List<Entry>();
@@ -64,7 +63,6 @@ public static class Scene
             runner = null;
             EnableAndroidEscapeEvent = false;
             IsLocked = false;
-            LockMessage = null;
         };
     }
 
@@ -333,13 +331,12 @@ public static class Scene
     }
 
     /// <summary>
-    /// Locks the screen while something is pending (a purchase); the message is what an indicator
-    /// would show when showIndicator is set.
+    /// Locks the screen while something is pending (a purchase); with showIndicator the message is
+    /// logged where an indicator would show it.
     /// </summary>
     public static void Lock(bool showIndicator, string message)
     {
         IsLocked = true;
-        LockMessage = showIndicator ? message : null;
         if (showIndicator)
             Debug.Log("Scene.Lock : " + message);
     }
@@ -347,7 +344,6 @@ public static class Scene
     public static void Unlock()
     {
         IsLocked = false;
-        LockMessage = null;
     }
     #endregion
 }

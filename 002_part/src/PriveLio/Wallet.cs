@@ -69,11 +69,11 @@ namespace PriveLio
         }
 
         /// <summary>
-        /// Takes count away; never below zero.
+        /// Takes count away.
         /// </summary>
         public static void Use(string id, int count, string reason = null)
         {
-            Change(id, -Mathf.Min(count, GetItemCount(id)), reason);
+            Change(id, -count, reason);
         }
 
         public static void Save()
