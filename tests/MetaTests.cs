@@ -57,7 +57,7 @@ public class MetaTests
 
         string buy = Logged(run, "tap Pack2", "wait 2");
         Assert.Contains("Scene.Lock", buy);
-        Assert.Contains("UncleBill.AskForBuy com.privelio.bubble.coin550 (consumable): unpaid", buy);
+        Assert.Contains("UncleBill.AskForBuy coin550 (consumable): unpaid", buy);
         Assert.Contains("UncleBill.RestoreAllPurchases", Logged(run, "tap Restore", "wait 1"));
         Assert.True(!Scene.IsLocked && Scene.IsPopupOpen("StorePopup"));
         Assert.Equal(0, Wallet.GetItemCount("coin") + Wallet.GetItemCount("noads"));
