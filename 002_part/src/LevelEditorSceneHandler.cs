@@ -126,6 +126,7 @@ public class LevelEditorSceneHandler : SingletonMonoBehaviour<LevelEditorSceneHa
         conditions.isCollectIce = level.isCollectIce;
         conditions.numberOfIce = level.numberOfIce;
         conditions.isCollectBubble = level.isCollectBubble;
+        Array.Clear(conditions.collectBubbles, 0, conditions.collectBubbles.Length);
         if (level.collectBubbles != null)
             level.collectBubbles.CopyTo(conditions.collectBubbles, 0);
         conditions.isCollectRock = level.isCollectRock;
