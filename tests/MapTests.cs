@@ -1,4 +1,3 @@
-using System.Linq;
 using Data;
 using PriveLio;
 using Xunit;
@@ -176,34 +175,32 @@ public class MapTests
     [Fact]
     public void TheLevelPageIsSavedAndRestored()
     {
+        // Planet 3 holds 25 levels: two pages. Planets 1 and 2 cleared with two stars each give the 30 stars it asks for.
         var run = new GameRun();
         run.Do("wait 3");
-        Clear(1, 1, 3);
-        AddLevels();
+        ClearPlanet(1, 2);
+        ClearPlanet(2, 2);
 
-        string first = run.Do("tap Play", "wait 3", "tap Planet1", "wait 1", "key escape", "show");
+        string first = run.Do("tap Play", "wait 5", "tap Planet3", "wait 1", "key escape", "wait 1", "show");
+        Assert.Contains("text LevelScene/title/titleText: Candy Planet", first);
+        Assert.DoesNotContain("popup", first);
+        Assert.Contains("text " + Page + "Level20/num: 20", first);
         Assert.Contains("button LevelScene/buttons/NextPage", first);
         Assert.DoesNotContain("PrevPage", first);
 
         string second = run.Do("tap NextPage", "wait 1", "show");
         Assert.Contains("text " + Page + "Level1/num: 21", second);
+        Assert.Contains("text " + Page + "Level5/num: 25", second);
         Assert.DoesNotContain(Page + "Level6", second);
         Assert.Contains("button LevelScene/buttons/PrevPage", second);
         Assert.DoesNotContain("NextPage", second);
-        Assert.Equal(1, Data.packages[0].record.page);
+        Assert.Equal(1, Data.packages[2].record.page);
 
         run = run.Restart();
-        AddLevels();
-        string restored = run.Do("wait 3", "tap Play", "wait 3", "tap Planet1", "wait 1", "show");
+        string restored = run.Do("wait 3", "tap Play", "wait 3", "tap Planet3", "wait 1", "show");
+        Assert.DoesNotContain("popup", restored);
         Assert.Contains("text " + Page + "Level1/num: 21", restored);
         Assert.Contains("text " + Page + "Level1/num: 1", run.Do("tap PrevPage", "wait 1", "show"));
-        Assert.Equal(0, Data.packages[0].record.page);
-    }
-
-    // The shipped planets fit one page; five more levels on planet 1 make a second page.
-    static void AddLevels()
-    {
-        var p = Data.packages[0];
-        p.levels = p.levels.Concat(Enumerable.Range(20, 5).Select(n => new Data.Level { num = n, key = "test_level_1_" + (n + 1) })).ToArray();
+        Assert.Equal(0, Data.packages[2].record.page);
     }
 }
