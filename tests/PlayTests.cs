@@ -170,6 +170,22 @@ public class PlayTests
     }
 
     [Fact]
+    public void AHeldRainbowIsTheNextShotPopsAnyColourAndLeavesTheWallet()
+    {
+        var run = Open(0, 10);
+        Wallet.Gain("rainbow", 1, "test");
+        int s = GM.shooter.colorIndex, o = (s + 1) % 4;
+        Lay((11, 13, o), (12, 13, o));
+        Assert.Contains("shooter W", run.Do("tap Rainbow", "board"));
+        // The rainbow parks at (12,14) under a pair of another colour and pops it.
+        run.Do("shoot 0 0.5", "wait 2");
+        Assert.Null(At(11, 13));
+        Assert.Null(At(12, 13));
+        Assert.Equal(0, Wallet.GetItemCount("rainbow"));
+        Assert.Equal((int)BUBBLE_TYPE.NORMAL, GM.shooter.typeIndex);
+    }
+
+    [Fact]
     public void AMatchPopsTheGroupDropsTheCutChainAndOnlyHitsACover()
     {
         var run = Open(1, 0);
@@ -196,6 +212,34 @@ public class PlayTests
         GM.ComboCount = 9;
         GM.IncreaseScore(10, Cell(5, 5));
         Assert.Equal(score + 60, GM.Score);
+    }
+
+    [Fact]
+    public void OnAnAttackLevelTheWarningComesAShotEarlyAndTheAttackBubblesFlyInOnTheAttackTurn()
+    {
+        // Planet 1 level 18 sends two attack bubbles every third move.
+        var run = Open(0, 17);
+        Assert.DoesNotContain("warning", run.Do("shoot 3 5", "wait 2", "board"));
+        Assert.Contains("warning: attack bubbles fly in after the next shot", run.Do("shoot 3 5", "wait 2", "board"));
+        run.Do("shoot 3 5", "wait 0.4");
+        var attacks = BMPool.GetUsingItems("Bubble").Where(b => b.activeSelf && b.name == "Attack").Select(b => b.GetComponent<Bubble>()).ToList();
+        Assert.Equal(2, attacks.Count);
+        Assert.DoesNotContain("warning", run.Do("wait 2", "board"));
+        Assert.All(attacks, a => Assert.Contains(GM.grid.Grid.Cast<Grid>(), g => g.GetBubble() == a));
+    }
+
+    [Fact]
+    public void MorphBubblesTakeANewColourAndBulbsSwitchOnAQuietTurn()
+    {
+        // Planet 1 level 16: a morph at (13,10), a bulb at (10,9); no attacks.
+        var run = Open(0, 15);
+        Bubble bulb = At(10, 9);
+        Assert.True(GM.grid.Get(13, 10).HasMorph() && bulb.bulbOn);
+        At(13, 10).colorIndex = 9;   // a colour the level does not use
+        // The shot parks under the blues on the right and pops nothing.
+        Assert.Contains("score 0\n", run.Do(Aim(14, 14), "wait 2", "board"));
+        Assert.Contains(At(13, 10).colorIndex, GM.CurrentLevel.colors);
+        Assert.False(bulb.bulbOn || bulb.collider.enabled);
     }
 
     [Fact]
