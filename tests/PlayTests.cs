@@ -80,9 +80,13 @@ public class PlayTests
     {
         var run = FirstLevel();
         // The first red shot pops the red group: six reds collected clear the level; the 24 moves left pay 500 each.
-        Assert.DoesNotContain("TutorialPopup", run.Do(Aim(10, 12), "wait 2", "show"));
+        // The first shot's tutorial message stays over the ribbon; ClearPopup follows its OK.
+        Assert.Contains("popup TutorialPopup", run.Do(Aim(10, 12), "wait 2", "show"));
         Assert.Contains("popup ClearRibbonPopup", run.Do("wait 3", "show"));
-        string screen = run.Do("wait 5", "show", "board");
+        string screen = run.Do("wait 3", "show");
+        Assert.Contains("popup TutorialPopup", screen);
+        Assert.DoesNotContain("popup ClearPopup", screen);
+        screen = run.Do("tap OK", "wait 2", "show", "board");
         Assert.Contains("popup ClearPopup", screen);
         Assert.Contains("stageText: Level 1", screen);
         Assert.Contains("scoreText: 14,000", screen);
@@ -96,7 +100,7 @@ public class PlayTests
         // Retry: no coins for stars already won, no badge for the same score.
         run.Do("tap Retry", "wait 5", "tap Close", "wait 1");
         Assert.Contains("moves 25", run.Do("board"));
-        screen = run.Do(Aim(10, 12), "wait 8", "show");
+        screen = run.Do(Aim(10, 12), "wait 8", "tap OK", "wait 2", "show");
         Assert.Contains("popup ClearPopup", screen);
         Assert.DoesNotContain("Best score!", screen);
         Assert.Equal(10, Wallet.GetItemCount("coin"));
@@ -166,6 +170,22 @@ public class PlayTests
     }
 
     [Fact]
+    public void AHeldRainbowIsTheNextShotPopsAnyColourAndLeavesTheWallet()
+    {
+        var run = Open(0, 10);
+        Wallet.Gain("rainbow", 1, "test");
+        int s = GM.shooter.colorIndex, o = (s + 1) % 4;
+        Lay((11, 13, o), (12, 13, o));
+        Assert.Contains("shooter W", run.Do("tap Rainbow", "board"));
+        // The rainbow parks at (12,14) under a pair of another colour and pops it.
+        run.Do("shoot 0 0.5", "wait 2");
+        Assert.Null(At(11, 13));
+        Assert.Null(At(12, 13));
+        Assert.Equal(0, Wallet.GetItemCount("rainbow"));
+        Assert.Equal((int)BUBBLE_TYPE.NORMAL, GM.shooter.typeIndex);
+    }
+
+    [Fact]
     public void AMatchPopsTheGroupDropsTheCutChainAndOnlyHitsACover()
     {
         var run = Open(1, 0);
@@ -192,6 +212,34 @@ public class PlayTests
         GM.ComboCount = 9;
         GM.IncreaseScore(10, Cell(5, 5));
         Assert.Equal(score + 60, GM.Score);
+    }
+
+    [Fact]
+    public void OnAnAttackLevelTheWarningComesAShotEarlyAndTheAttackBubblesFlyInOnTheAttackTurn()
+    {
+        // Planet 1 level 18 sends two attack bubbles every third move.
+        var run = Open(0, 17);
+        Assert.DoesNotContain("warning", run.Do("shoot 3 5", "wait 2", "board"));
+        Assert.Contains("warning: attack bubbles fly in after the next shot", run.Do("shoot 3 5", "wait 2", "board"));
+        run.Do("shoot 3 5", "wait 0.4");
+        var attacks = BMPool.GetUsingItems("Bubble").Where(b => b.activeSelf && b.name == "Attack").Select(b => b.GetComponent<Bubble>()).ToList();
+        Assert.Equal(2, attacks.Count);
+        Assert.DoesNotContain("warning", run.Do("wait 2", "board"));
+        Assert.All(attacks, a => Assert.Contains(GM.grid.Grid.Cast<Grid>(), g => g.GetBubble() == a));
+    }
+
+    [Fact]
+    public void MorphBubblesTakeANewColourAndBulbsSwitchOnAQuietTurn()
+    {
+        // Planet 1 level 16: a morph at (13,10), a bulb at (10,9); no attacks.
+        var run = Open(0, 15);
+        Bubble bulb = At(10, 9);
+        Assert.True(GM.grid.Get(13, 10).HasMorph() && bulb.bulbOn);
+        At(13, 10).colorIndex = 9;   // a colour the level does not use
+        // The shot parks under the blues on the right and pops nothing.
+        Assert.Contains("score 0\n", run.Do(Aim(14, 14), "wait 2", "board"));
+        Assert.Contains(At(13, 10).colorIndex, GM.CurrentLevel.colors);
+        Assert.False(bulb.bulbOn || bulb.collider.enabled);
     }
 
     [Fact]
