@@ -62,16 +62,16 @@ public class PlayTests
         Assert.Contains("moves 24", board);
         Assert.DoesNotContain("turned 0,", board);
 
-        // Swap; the yellow shot pops the yellow group, each gain floating where it was made.
+        // Swap; the yellow shot pops the yellow group (a target: ten times the score), each gain floating where it was made.
         Assert.Contains("shooter Y next R", run.Do("tap OK", "tap ChangeBubble", "wait 1", "board"));
         var yellows = new[] { (11, 13), (12, 13), (11, 14), (12, 14), (13, 14) }.Select(c => Cell(c.Item1, c.Item2)).ToList();
         run.Do(Aim(12, 14), "wait 0.35");
         var points = BMPool.GetUsingItems("ScorePoint").Select(o => o.GetComponent<ScorePoint>()).ToList();
-        Assert.Contains(points, s => s.text.text == "20" && yellows.Any(y => Vector3.Distance(y, s.transform.position) < 0.1f));
+        Assert.Contains(points, s => s.text.text == "200" && yellows.Any(y => Vector3.Distance(y, s.transform.position) < 0.1f));
         board = run.Do("wait 2", "board");
         Assert.Contains("row 13:  R . . M R", board);
         Assert.DoesNotContain("row 14", board);
-        Assert.Contains("score 110", board);
+        Assert.Contains("score 1100", board);
         Assert.Contains("moves 23", board);
     }
 
@@ -79,17 +79,15 @@ public class PlayTests
     public void ClearShowsTheRibbonThenThePopupPaysNewStarsAndUnlocksTheNextLevel()
     {
         var run = FirstLevel();
-        // The first red shot pops the red group: six reds collected clear the level; the 24 moves left pay 500 each.
-        // The first shot's tutorial message stays over the ribbon; ClearPopup follows its OK.
+        // The first red shot pops the red group and shows the first shot's tutorial message; after its OK, the
+        // yellow shot pops the yellow group: both targets met clear the level; the 23 moves left pay 500 each.
         Assert.Contains("popup TutorialPopup", run.Do(Aim(10, 12), "wait 2", "show"));
-        Assert.Contains("popup ClearRibbonPopup", run.Do("wait 3", "show"));
-        string screen = run.Do("wait 3", "show");
-        Assert.Contains("popup TutorialPopup", screen);
-        Assert.DoesNotContain("popup ClearPopup", screen);
-        screen = run.Do("tap OK", "wait 2", "show", "board");
+        Assert.DoesNotContain("popup", run.Do("tap OK", "tap ChangeBubble", "wait 1", "show"));
+        Assert.Contains("popup ClearRibbonPopup", run.Do(Aim(12, 14), "wait 5", "show"));
+        string screen = run.Do("wait 5", "show", "board");
         Assert.Contains("popup ClearPopup", screen);
         Assert.Contains("stageText: Level 1", screen);
-        Assert.Contains("scoreText: 14,000", screen);
+        Assert.Contains("scoreText: 15,200", screen);
         Assert.Equal(3, screen.Split("/label: star").Length - 1);
         Assert.Contains("badgeHighScore/label: Best score!", screen);
         Assert.Contains("rewardCoinText: x 10", screen);
@@ -100,7 +98,8 @@ public class PlayTests
         // Retry: no coins for stars already won, no badge for the same score.
         run.Do("tap Retry", "wait 5", "tap Close", "wait 1");
         Assert.Contains("moves 25", run.Do("board"));
-        screen = run.Do(Aim(10, 12), "wait 8", "tap OK", "wait 2", "show");
+        run.Do(Aim(10, 12), "wait 2", "tap OK", "tap ChangeBubble", "wait 1");
+        screen = run.Do(Aim(12, 14), "wait 8", "show");
         Assert.Contains("popup ClearPopup", screen);
         Assert.DoesNotContain("Best score!", screen);
         Assert.Equal(10, Wallet.GetItemCount("coin"));
@@ -109,7 +108,7 @@ public class PlayTests
 
         run.Restart();
         var level = Data.packages[0].levels[0].record;
-        Assert.True(level.isClear && level.starCount == 3 && level.bestScore == 14000);
+        Assert.True(level.isClear && level.starCount == 3 && level.bestScore == 15200);
         Assert.False(Data.packages[0].levels[1].record.isLock);
         Assert.Equal(10, Wallet.GetItemCount("coin"));
     }
