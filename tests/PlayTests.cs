@@ -236,9 +236,11 @@ public class PlayTests
         Assert.True(GM.grid.Get(13, 10).HasMorph() && bulb.bulbOn);
         At(13, 10).colorIndex = 9;   // a colour the level does not use
         // The shot parks under the blues on the right and pops nothing.
-        Assert.Contains("score 0\n", run.Do(Aim(14, 14), "wait 2", "board"));
+        string board = run.Do(Aim(14, 14), "wait 2", "board");
+        Assert.Contains("score 0\n", board);
         Assert.Contains(At(13, 10).colorIndex, GM.CurrentLevel.colors);
         Assert.False(bulb.bulbOn || bulb.collider.enabled);
+        Assert.Contains("Q", board);
     }
 
     [Fact]
