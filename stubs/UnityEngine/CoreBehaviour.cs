@@ -36,7 +36,7 @@ namespace UnityEngine
             MethodInfo m = Engine.FindReceiver(GetType(), methodName, value, out withArg);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
             {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+                Debug.LogError("StartCoroutine: " + GetType().Name + " has no coroutine method " + methodName);
                 return null;
             }
             if (!Engine.CanRunCoroutine(this)) return null;
@@ -81,8 +81,8 @@ namespace UnityEngine
 
     public sealed class WaitForSeconds : YieldInstruction
     {
-        internal float m_Seconds;
-        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+        internal readonly float duration;
+        public WaitForSeconds(float seconds) { duration = seconds; }
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }

@@ -251,7 +251,7 @@ namespace UnityEngine
         {
             if (o is null || o.m_destroyed) return;
             if (o is GameObject go) DestroyGameObject(go);
-            else if (o is Transform) Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+            else if (o is Transform) Debug.LogError("Destroy: a Transform goes only with its GameObject (" + o.name + ")");
             else if (o is Component c)
             {
                 if (c is MonoBehaviour mb)
@@ -374,7 +374,7 @@ namespace UnityEngine
                 Call(mb, m, withArg ? new[] { value } : null, true);
             }
             if (!found && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + name + " has no receiver!");
+                Debug.LogError("no component of " + go.name + " has a method " + name);
         }
 
         // ---------------- coroutines ----------------
@@ -382,13 +382,13 @@ namespace UnityEngine
         internal static bool CanRunCoroutine(MonoBehaviour mb)
         {
             if (!mb.m_destroyed && mb.gameObject.activeInHierarchy) return true;
-            Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
+            Debug.LogError("cannot run a coroutine on " + mb.name + ": the object is not active");
             return false;
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string method)
         {
-            if (routine == null) { Debug.LogError("StartCoroutine: routine is null"); return null; }
+            if (routine == null) { Debug.LogError("StartCoroutine: no enumerator given"); return null; }
             if (!CanRunCoroutine(mb)) return null;
             var c = new Coroutine { owner = mb, routine = routine, method = method };
             c.stack.Add(routine);
@@ -441,7 +441,7 @@ namespace UnityEngine
                     (sub.waiters ?? (sub.waiters = new List<Coroutine>())).Add(c);
                     return;
                 }
-                if (y is WaitForSeconds w) c.until = s_time + w.m_Seconds;
+                if (y is WaitForSeconds w) c.until = s_time + w.duration;
                 else if (y is WaitForEndOfFrame) c.endOfFrame = true;
                 else if (y is AsyncOperation op) c.op = op;
                 return;
@@ -461,7 +461,7 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour mb, string name, float time, float repeat)
         {
             MethodInfo m = FindMethod(mb.GetType(), name, 0);
-            if (m == null) { Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + name + " couldn't be called."); return; }
+            if (m == null) { Debug.LogError("Invoke: " + mb.GetType().Name + " has no parameterless method " + name); return; }
             s_invokes.Add(new InvokeEntry { mb = mb, m = m, name = name, at = s_time + time, repeat = repeat });
         }
 

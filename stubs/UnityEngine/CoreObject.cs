@@ -23,8 +23,6 @@ namespace UnityEngine
 
         public int GetInstanceID() { return m_id; }
 
-        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
-
         static bool Same(Object a, Object b)
         {
             bool an = a is null || a.m_destroyed, bn = b is null || b.m_destroyed;
@@ -56,7 +54,7 @@ namespace UnityEngine
 
         static Object Clone(Object original, Transform parent, bool worldStays, bool setPose, Vector3 pos, Quaternion rot)
         {
-            if (original is null) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original is null) throw new ArgumentNullException(nameof(original), "Instantiate needs an object to copy");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             if (!(original is GameObject) && !(original is Component))
             {
@@ -194,7 +192,7 @@ namespace UnityEngine
         internal Transform m_transform;
         internal bool m_active = true, m_live, m_destroying;
         internal SceneData m_scene;
-        string m_tag = "Untagged";
+        string m_tag;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }

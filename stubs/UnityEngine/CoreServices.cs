@@ -213,7 +213,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        static void Write(string prefix, object message) { Console.Error.WriteLine(prefix + (message ?? "Null")); }
+        static void Write(string prefix, object message) { Console.Error.WriteLine(prefix + (message ?? "null")); }
 
         public static void Log(object message) { Write("", message); }
         public static void Log(object message, Object context) { Write("", message); }
@@ -299,7 +299,7 @@ namespace UnityEngine.SceneManagement
         {
             if (!s_builders.TryGetValue(sceneName, out Action build))
             {
-                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
+                Debug.LogError("LoadScene: no builder is registered for '" + sceneName + "'");
                 return;
             }
             if (mode == LoadSceneMode.Single)

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's Quaternion (plain replacement; the engine is not available).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -126,6 +125,5 @@ namespace UnityEngine
         public bool Equals(Quaternion o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);
         public override bool Equals(object o) => o is Quaternion q && Equals(q);
         public override int GetHashCode() => HashCode.Combine(x, y, z, w);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's Color, Mathf, Rect, Bounds, Ray and Random (plain replacement; the engine is not available).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -19,7 +18,6 @@ namespace UnityEngine
         public bool Equals(Color o) => r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a);
         public override bool Equals(object o) => o is Color c && Equals(c);
         public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 
     public static class Mathf
@@ -54,8 +52,6 @@ namespace UnityEngine
         public float x, y, width, height;
 
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
     }
 
     public struct Bounds
@@ -68,8 +64,6 @@ namespace UnityEngine
         public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
-
-        public override string ToString() => "Center: " + center + ", Extents: " + extents;
     }
 
     public struct Ray
@@ -81,8 +75,6 @@ namespace UnityEngine
         public Vector3 origin { get; set; }
         public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
         public Vector3 GetPoint(float distance) => origin + dir * distance;
-
-        public override string ToString() => "Origin: " + origin + ", Dir: " + dir;
     }
 
     // Engine random numbers: one shared generator, seedable with InitState (host option --seed).
