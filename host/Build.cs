@@ -46,14 +46,12 @@ public static class Build
         return item;
     }
 
-    // Adds a component the way the editor would: a camera gets its Camera, a sprite or text its Renderer.
+    // Adds a component the way the editor would: a camera gets its Camera.
     public static Component Add(GameObject go, Type type)
     {
         if (type == typeof(tk2dCamera) && go.GetComponent<Camera>() == null)
             go.AddComponent<Camera>();
         var c = go.GetComponent(type) ?? go.AddComponent(type);
-        if ((typeof(tk2dBaseSprite).IsAssignableFrom(type) || typeof(tk2dTextMesh).IsAssignableFrom(type)) && go.GetComponent<Renderer>() == null)
-            go.AddComponent<Renderer>();
         return c;
     }
 

@@ -1,7 +1,6 @@
 // Stand-in for the 2D Toolkit's sprites (tk2dBaseSprite, tk2dSprite, tk2dSlicedSprite); plain replacement, there is no sprite data.
 using UnityEngine;
 
-[RequireComponent(typeof(Renderer))]
 public class tk2dBaseSprite : MonoBehaviour
 {
     string _spriteName = "";
@@ -22,7 +21,8 @@ public class tk2dBaseSprite : MonoBehaviour
         return true;
     }
 
-    protected virtual void Awake()
+    // The Renderer comes with the sprite, wherever it is added or cloned.
+    public tk2dBaseSprite()
     {
         UpdateRenderer();
     }

@@ -1,7 +1,6 @@
 // Stand-in for the 2D Toolkit's tk2dTextMesh; plain replacement: keeps the text and sizes its Renderer (0.5 wide per character, 1 high per line).
 using UnityEngine;
 
-[RequireComponent(typeof(Renderer))]
 public class tk2dTextMesh : MonoBehaviour
 {
     const float CharWidth = 0.5f, LineHeight = 1f;
@@ -19,7 +18,8 @@ public class tk2dTextMesh : MonoBehaviour
         UpdateRenderer();
     }
 
-    protected virtual void Awake()
+    // The Renderer comes with the text, wherever it is added or cloned.
+    public tk2dTextMesh()
     {
         UpdateRenderer();
     }
