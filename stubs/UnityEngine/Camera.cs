@@ -13,17 +13,14 @@ namespace UnityEngine
 
         public Camera() { all.Add(this); }
 
-        float? fixedAspect;
-
         public bool orthographic = true;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
 
-        // Screen.width / Screen.height unless set.
+        // Screen.width / Screen.height.
         public float aspect
         {
-            get { return fixedAspect ?? (float)Screen.width / Screen.height; }
-            set { fixedAspect = value; }
+            get { return (float)Screen.width / Screen.height; }
         }
 
         public int pixelWidth => Screen.width;

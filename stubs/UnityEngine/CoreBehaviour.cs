@@ -19,8 +19,6 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb) Engine.UpdateEnabled(mb);
             }
         }
-
-        public bool isActiveAndEnabled { get { return m_enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -29,18 +27,17 @@ namespace UnityEngine
         internal List<Coroutine> m_coroutines;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
             bool withArg;
-            MethodInfo m = Engine.FindReceiver(GetType(), methodName, value, out withArg);
+            MethodInfo m = Engine.FindReceiver(GetType(), methodName, null, out withArg);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
             {
                 Debug.LogError("StartCoroutine: " + GetType().Name + " has no coroutine method " + methodName);
                 return null;
             }
             if (!Engine.CanRunCoroutine(this)) return null;
-            var routine = (IEnumerator)Engine.Call(this, m, withArg ? new[] { value } : null, false);
+            var routine = (IEnumerator)Engine.Call(this, m, withArg ? new object[1] : null, false);
             return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
         }
 
@@ -56,50 +53,31 @@ namespace UnityEngine
             foreach (var c in m_coroutines.ToArray()) if (c.routine == routine) Engine.StopCoroutine(c);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.owner == this) Engine.StopCoroutine(routine);
-        }
-
         public void StopAllCoroutines()
         {
             if (m_coroutines == null) return;
             foreach (var c in m_coroutines.ToArray()) Engine.StopCoroutine(c);
         }
 
-        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
+        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float duration;
         public WaitForSeconds(float seconds) { duration = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    /// <summary>A running coroutine: a stack of enumerators (nested IEnumerator yields) and what it waits for.</summary>
-    public sealed class Coroutine : YieldInstruction
+    /// <summary>A running coroutine: its enumerator and when it may go on.</summary>
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
         internal string method;
-        internal readonly List<IEnumerator> stack = new List<IEnumerator>();
         internal int frame;
         internal double until = -1;
-        internal Coroutine waitFor;
-        internal AsyncOperation op;
-        internal bool endOfFrame, done;
-        internal List<Coroutine> waiters;
+        internal bool done;
         internal long seq; // when it last yielded: waits that end in the same frame resume in this order
 
         internal Coroutine() { }

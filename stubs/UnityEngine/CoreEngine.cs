@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -30,17 +29,16 @@ namespace UnityEngine
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
         static long s_yieldSeq;
         static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
-        static readonly List<PendingDestroy> s_destroys = new List<PendingDestroy>();
+        static readonly List<Object> s_destroys = new List<Object>();
         static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
         const double Eps = 1e-6;
 
-        sealed class InvokeEntry { public MonoBehaviour mb; public MethodInfo m; public string name; public double at; public float repeat; public bool dead; }
-        sealed class PendingDestroy { public Object obj; public double at; }
+        sealed class InvokeEntry { public MonoBehaviour mb; public MethodInfo m; public string name; public double at; public bool dead; }
 
         // ---------------- frame loop ----------------
 
-        /// <summary>One frame of FrameTime: Start (once), Update, coroutines, Invoke, level loads, LateUpdate,
-        /// Tick, 2D contacts, end-of-frame coroutines, pending Destroy; then the input's one-frame flags end.</summary>
+        /// <summary>One frame of FrameTime: Start (once), Update, coroutines, Invoke, level loads,
+        /// Tick, 2D contacts, pending Destroy; then the input's one-frame flags end.</summary>
         public static void Frame()
         {
             s_frame++;
@@ -59,10 +57,8 @@ namespace UnityEngine
             Array.Sort(resumable, (a, b) => a.seq.CompareTo(b.seq));
             foreach (var c in resumable)
             {
-                if (c.done || c.endOfFrame || c.frame == s_frame) continue;
-                if (c.waitFor != null && !c.waitFor.done) continue;
+                if (c.done || c.frame == s_frame) continue;
                 if (c.until >= 0 && s_time + Eps < c.until) continue;
-                if (c.op != null && !c.op.isDone) continue;
                 Step(c);
             }
 
@@ -71,14 +67,11 @@ namespace UnityEngine
                 if (e.dead) continue;
                 if (e.mb.m_destroyed) { e.dead = true; continue; }
                 if (s_time + Eps < e.at) continue;
-                if (e.repeat >= 0f) e.at += e.repeat; else e.dead = true;
+                e.dead = true;
                 Call(e.mb, e.m, null, false);
             }
 
             foreach (var op in s_ops.ToArray()) op.Advance();
-
-            foreach (var mb in s_behaviours.ToArray())
-                if (mb.m_started && Runnable(mb)) CallMessage(mb, "LateUpdate");
 
             var tick = Tick;
             if (tick != null)
@@ -90,15 +83,11 @@ namespace UnityEngine
 
             Physics2D.StepContacts();
 
-            foreach (var c in s_coroutines.ToArray())
-                if (!c.done && c.endOfFrame) Step(c);
-
-            while (true)
+            while (s_destroys.Count > 0)
             {
-                var due = s_destroys.FindAll(d => d.at <= s_time + Eps);
-                if (due.Count == 0) break;
-                s_destroys.RemoveAll(d => due.Contains(d));
-                foreach (var d in due) DestroyNow(d.obj);
+                var due = s_destroys.ToArray();
+                s_destroys.Clear();
+                foreach (var o in due) DestroyNow(o);
             }
 
             s_objects.RemoveAll(g => g.m_destroyed);
@@ -242,9 +231,9 @@ namespace UnityEngine
             else if (!mb.m_enabled && mb.m_onEnabled) { mb.m_onEnabled = false; CallMessage(mb, "OnDisable"); }
         }
 
-        internal static void QueueDestroy(Object obj, float t)
+        internal static void QueueDestroy(Object obj)
         {
-            s_destroys.Add(new PendingDestroy { obj = obj, at = s_time + t });
+            s_destroys.Add(obj);
         }
 
         internal static void DestroyNow(Object o)
@@ -257,7 +246,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb)
                 {
                     if (mb.m_onEnabled) { mb.m_onEnabled = false; CallMessage(mb, "OnDisable"); }
-                    if (mb.m_awake) CallMessage(mb, "OnDestroy");
                     mb.StopAllCoroutines();
                 }
                 c.gameObject.m_components.Remove(c);
@@ -281,9 +269,6 @@ namespace UnityEngine
             foreach (var g in all)
                 foreach (var c in g.m_components.ToArray())
                     if (c is MonoBehaviour mb && mb.m_onEnabled) { mb.m_onEnabled = false; CallMessage(mb, "OnDisable"); }
-            foreach (var g in all)
-                foreach (var c in g.m_components.ToArray())
-                    if (c is MonoBehaviour mb && mb.m_awake && !mb.m_destroyed) CallMessage(mb, "OnDestroy");
             foreach (var g in all) Kill(g);
             var p = go.transform.m_parent;
             if (p != null) p.m_children.Remove(go.transform);
@@ -309,11 +294,6 @@ namespace UnityEngine
             s_ctorGo = go;
             Component c;
             try { c = (Component)Activator.CreateInstance(t, true); }
-            catch (MissingMethodException)
-            {
-                c = (Component)RuntimeHelpers.GetUninitializedObject(t);
-                c.NewId();
-            }
             finally { s_ctorGo = prev; }
             c.m_go = go;
             return c;
@@ -391,7 +371,6 @@ namespace UnityEngine
             if (routine == null) { Debug.LogError("StartCoroutine: no enumerator given"); return null; }
             if (!CanRunCoroutine(mb)) return null;
             var c = new Coroutine { owner = mb, routine = routine, method = method };
-            c.stack.Add(routine);
             (mb.m_coroutines ?? (mb.m_coroutines = new List<Coroutine>())).Add(c);
             s_coroutines.Add(c);
             Step(c);
@@ -405,77 +384,38 @@ namespace UnityEngine
             c.owner.m_coroutines?.Remove(c);
         }
 
-        /// <summary>Runs the coroutine to its next yield and records what it waits for.</summary>
+        /// <summary>Runs the coroutine to its next yield (null: the next frame, or WaitForSeconds).</summary>
         static void Step(Coroutine c)
         {
             c.frame = s_frame;
             c.until = -1;
-            c.waitFor = null;
-            c.op = null;
-            c.endOfFrame = false;
-            while (!c.done)
+            bool more;
+            try { more = c.routine.MoveNext(); }
+            catch (Exception ex)
             {
-                IEnumerator e = c.stack[c.stack.Count - 1];
-                bool more;
-                try { more = e.MoveNext(); }
-                catch (Exception ex)
-                {
-                    Debug.LogException(ex);
-                    Finish(c);
-                    return;
-                }
-                if (c.done) return;
-                if (!more)
-                {
-                    c.stack.RemoveAt(c.stack.Count - 1);
-                    if (c.stack.Count == 0) { Finish(c); return; }
-                    continue;
-                }
-                object y = e.Current;
-                c.seq = ++s_yieldSeq;
-                if (y is IEnumerator nested) { c.stack.Add(nested); continue; }
-                if (y is Coroutine sub)
-                {
-                    if (sub.done) continue;
-                    c.waitFor = sub;
-                    (sub.waiters ?? (sub.waiters = new List<Coroutine>())).Add(c);
-                    return;
-                }
-                if (y is WaitForSeconds w) c.until = s_time + w.duration;
-                else if (y is WaitForEndOfFrame) c.endOfFrame = true;
-                else if (y is AsyncOperation op) c.op = op;
+                Debug.LogException(ex);
+                StopCoroutine(c);
                 return;
             }
-        }
-
-        static void Finish(Coroutine c)
-        {
-            StopCoroutine(c);
-            if (c.waiters == null) return;
-            foreach (var w in c.waiters.ToArray())
-                if (!w.done && w.waitFor == c) Step(w);
+            if (c.done) return;
+            if (!more) { StopCoroutine(c); return; }
+            c.seq = ++s_yieldSeq;
+            if (c.routine.Current is WaitForSeconds w) c.until = s_time + w.duration;
         }
 
         // ---------------- Invoke ----------------
 
-        internal static void AddInvoke(MonoBehaviour mb, string name, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour mb, string name, float time)
         {
             MethodInfo m = FindMethod(mb.GetType(), name, 0);
             if (m == null) { Debug.LogError("Invoke: " + mb.GetType().Name + " has no parameterless method " + name); return; }
-            s_invokes.Add(new InvokeEntry { mb = mb, m = m, name = name, at = s_time + time, repeat = repeat });
+            s_invokes.Add(new InvokeEntry { mb = mb, m = m, name = name, at = s_time + time });
         }
 
         internal static void CancelInvoke(MonoBehaviour mb, string name)
         {
             foreach (var e in s_invokes)
-                if (ReferenceEquals(e.mb, mb) && (name == null || e.name == name)) e.dead = true;
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string name)
-        {
-            foreach (var e in s_invokes)
-                if (!e.dead && ReferenceEquals(e.mb, mb) && (name == null || e.name == name)) return true;
-            return false;
+                if (ReferenceEquals(e.mb, mb) && e.name == name) e.dead = true;
         }
     }
 
@@ -483,6 +423,5 @@ namespace UnityEngine
     {
         public static float time { get { return (float)Engine.s_time; } }
         public static float deltaTime { get { return Engine.FrameTime; } }
-        public static int frameCount { get { return Engine.s_frame; } }
     }
 }

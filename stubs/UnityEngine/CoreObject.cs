@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -16,8 +15,6 @@ namespace UnityEngine
         string m_name;
 
         public Object() { m_id = ++s_nextId; }
-
-        internal void NewId() { m_id = ++s_nextId; }
 
         public virtual string name { get { return m_name; } set { m_name = value; } }
 
@@ -41,29 +38,14 @@ namespace UnityEngine
         public override int GetHashCode() { return m_id; }
 
         // --- Instantiate: deep clone of a hierarchy, references inside it pointed at the clones ---
-        public static Object Instantiate(Object original) { return Clone(original, null, false, false, default, default); }
-        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, false, default, default); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent, instantiateInWorldSpace, false, default, default); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, false, true, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, false, true, position, rotation); }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false, default, default); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, default, default); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, true, position, rotation); }
 
-        static Object Clone(Object original, Transform parent, bool worldStays, bool setPose, Vector3 pos, Quaternion rot)
+        static Object Clone(Object original, Transform parent, bool setPose, Vector3 pos, Quaternion rot)
         {
             if (original is null) throw new ArgumentNullException(nameof(original), "Instantiate needs an object to copy");
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            if (!(original is GameObject) && !(original is Component))
-            {
-                var copy = (Object)RuntimeHelpers.GetUninitializedObject(original.GetType());
-                copy.NewId();
-                CopyFields(original, copy, map);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
             GameObject src = original as GameObject ?? ((Component)original).gameObject;
             var pairs = new List<KeyValuePair<Component, Component>>();
             var all = new List<GameObject>();
@@ -73,11 +55,8 @@ namespace UnityEngine
             Transform t = root.transform;
             if (parent != null)
             {
-                Vector3 wp = src.transform.position;
-                Quaternion wr = src.transform.rotation;
                 t.m_parent = parent;
                 parent.m_children.Add(t);
-                if (worldStays) { t.position = wp; t.rotation = wr; }
             }
             if (setPose) { t.position = pos; t.rotation = rot; }
             Engine.Adopt(all);
@@ -160,8 +139,7 @@ namespace UnityEngine
         }
 
         // --- Destroy ---
-        public static void Destroy(Object obj) { Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t) { if (obj) Engine.QueueDestroy(obj, t); }
+        public static void Destroy(Object obj) { if (obj) Engine.QueueDestroy(obj); }
         public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
@@ -194,12 +172,7 @@ namespace UnityEngine
         internal SceneData m_scene;
         string m_tag;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, bool detached)
         {
@@ -213,8 +186,6 @@ namespace UnityEngine
         public Transform transform { get { return m_transform; } }
         public GameObject gameObject { get { return this; } }
         public string tag { get { return m_tag; } set { m_tag = value; } }
-        public bool CompareTag(string tag) { return m_tag == tag; }
-        public SceneManagement.Scene scene { get { return new SceneManagement.Scene(SceneOf()); } }
 
         internal SceneData SceneOf() { return transform.root.gameObject.m_scene; }
 
@@ -271,88 +242,24 @@ namespace UnityEngine
             return res.ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            var res = new List<Component>();
-            foreach (var c in m_components) if (type.IsInstanceOfType(c)) res.Add(c);
-            return res.ToArray();
-        }
-
-        internal void Collect(Type type, bool includeInactive, List<Component> res, bool first)
+        void Collect(Type type, bool includeInactive, List<Component> res)
         {
             if (!includeInactive && !ActiveTree()) return;
             foreach (var c in m_components)
-                if (type.IsInstanceOfType(c)) { res.Add(c); if (first) return; }
+                if (type.IsInstanceOfType(c)) res.Add(c);
             foreach (var ch in m_transform.m_children)
-            {
-                ch.m_go.Collect(type, includeInactive, res, first);
-                if (first && res.Count > 0) return;
-            }
+                ch.m_go.Collect(type, includeInactive, res);
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var res = new List<Component>();
-            Collect(type, includeInactive, res, true);
-            return res.Count > 0 ? res[0] : null;
-        }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var res = new List<Component>();
-            Collect(type, includeInactive, res, false);
-            return res.ToArray();
-        }
-
-        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                if (!t.m_go.ActiveTree()) continue;
-                var c = t.m_go.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
+            Collect(typeof(T), includeInactive, res);
+            return res.ConvertAll(c => (T)(object)c).ToArray();
         }
 
         public void SendMessage(string methodName) { Engine.Send(this, methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { Engine.Send(this, methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.Send(this, methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { Engine.Send(this, methodName, null, options); }
-
-        public static GameObject Find(string name)
-        {
-            string[] path = name.Trim('/').Split('/');
-            foreach (var go in Engine.s_objects)
-            {
-                if (go.m_destroyed || !go.activeInHierarchy || go.name != path[path.Length - 1]) continue;
-                Transform t = go.m_transform;
-                int i = path.Length - 2;
-                for (; i >= 0; i--)
-                {
-                    t = t.m_parent;
-                    if (t == null || t.name != path[i]) break;
-                }
-                if (i < 0 && (!name.StartsWith("/") || t.m_parent == null)) return go;
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            var all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var res = new List<GameObject>();
-            foreach (var go in Engine.s_objects)
-                if (!go.m_destroyed && go.activeInHierarchy && go.m_tag == tag) res.Add(go);
-            return res.ToArray();
-        }
     }
 
     public class Component : Object
@@ -364,24 +271,9 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_go; } }
         public Transform transform { get { return m_go.m_transform; } }
         public override string name { get { return m_go.name; } set { m_go.name = value; } }
-        public string tag { get { return m_go.tag; } set { m_go.tag = value; } }
-        public bool CompareTag(string tag) { return m_go.CompareTag(tag); }
 
         public T GetComponent<T>() { return m_go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_go.GetComponent(type); }
-        public T[] GetComponents<T>() { return m_go.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return m_go.GetComponents(type); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return m_go.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) { return m_go.GetComponentInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_go.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_go.GetComponentsInChildren(type, includeInactive); }
-        public T GetComponentInParent<T>() { return m_go.GetComponentInParent<T>(); }
-        public Component GetComponentInParent(Type type) { return m_go.GetComponentInParent(type); }
-
-        public void SendMessage(string methodName) { m_go.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_go.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_go.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_go.SendMessage(methodName, options); }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

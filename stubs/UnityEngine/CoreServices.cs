@@ -16,9 +16,6 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> s_placeholders = new Dictionary<string, Object>();
         static readonly string[] s_exts = { ".bytes", ".txt", ".json", ".csv", ".xml" };
 
-        /// <summary>Not Unity API: makes obj loadable under path.</summary>
-        public static void Register(string path, Object obj) { s_assets[path] = obj; }
-
         /// <summary>Not Unity API: the asset under path is built by build on first load, as an asset
         /// (not live); Object.Instantiate makes live clones of it.</summary>
         public static void RegisterPrefab(string path, Func<GameObject> build)
@@ -27,32 +24,22 @@ namespace UnityEngine
             s_assets.Remove(path);
         }
 
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-
-        public static Object Load(string path, Type systemTypeInstance)
+        public static T Load<T>(string path) where T : Object
         {
-            Type type = systemTypeInstance;
+            Type type = typeof(T);
             Object o = Find(path, type);
-            if (o is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
-            if (o != null && type.IsInstanceOfType(o)) return o;
-            if (type.IsAbstract || type == typeof(Object) || type == typeof(GameObject) || type == typeof(TextAsset)
-                || typeof(Component).IsAssignableFrom(type))
+            if (o != null && type.IsInstanceOfType(o)) return (T)o;
+            if (type == typeof(GameObject) || type == typeof(TextAsset))
                 return null;
-            // Missing art and sound: a blank placeholder with the asset's name.
+            // Missing sound: a blank placeholder with the asset's name.
             string key = type.FullName + ":" + path;
             if (!s_placeholders.TryGetValue(key, out o))
             {
-                try { o = (Object)Activator.CreateInstance(type, true); }
-                catch (MissingMethodException)
-                {
-                    o = (Object)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
-                    o.NewId();
-                }
+                o = (Object)Activator.CreateInstance(type, true);
                 o.name = Path.GetFileName(path);
                 s_placeholders[key] = o;
             }
-            return o;
+            return (T)o;
         }
 
         static Object Find(string path, Type type)
@@ -95,8 +82,6 @@ namespace UnityEngine
     {
         byte[] m_bytes = new byte[0];
 
-        public TextAsset() { }
-        public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text); }
         internal TextAsset(byte[] bytes) { m_bytes = bytes; }
 
         public byte[] bytes { get { return m_bytes; } }
@@ -108,11 +93,9 @@ namespace UnityEngine
                 using (var r = new StreamReader(new MemoryStream(m_bytes), Encoding.UTF8, true)) return r.ReadToEnd();
             }
         }
-
-        public override string ToString() { return text; }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal string m_scene;
         int m_frames;
@@ -120,7 +103,6 @@ namespace UnityEngine
         internal AsyncOperation() { }
 
         public float progress { get; internal set; }
-        public bool isDone { get; internal set; }
 
         /// <summary>A level load: progress rises over 30 frames; the frame after it reaches 1 the scene loads.</summary>
         internal void Advance()
@@ -129,7 +111,6 @@ namespace UnityEngine
             {
                 Engine.s_ops.Remove(this);
                 SceneManager.LoadScene(m_scene, LoadSceneMode.Single);
-                isDone = true;
                 return;
             }
             progress = Math.Min(1f, ++m_frames / 30f);
@@ -139,7 +120,6 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying { get { return true; } }
         /// <summary>The folder the game runs from; its Resources folder holds the data files.</summary>
         public static string dataPath { get { return System.AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 
@@ -159,7 +139,6 @@ namespace UnityEngine
         internal sealed class Store
         {
             public Dictionary<string, int> ints = new Dictionary<string, int>();
-            public Dictionary<string, float> floats = new Dictionary<string, float>();
             public Dictionary<string, string> strings = new Dictionary<string, string>();
         }
 
@@ -198,17 +177,13 @@ namespace UnityEngine
             File.WriteAllText(f, JsonConvert.SerializeObject(s, Formatting.Indented));
         }
 
-        static void Remove(string key) { s.ints.Remove(key); s.floats.Remove(key); s.strings.Remove(key); }
+        static void Remove(string key) { s.ints.Remove(key); s.strings.Remove(key); }
 
         public static int GetInt(string key, int defaultValue = 0) { return s.ints.TryGetValue(key, out int v) ? v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return s.floats.TryGetValue(key, out float v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return s.strings.TryGetValue(key, out string v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { Remove(key); s.ints[key] = value; }
-        public static void SetFloat(string key, float value) { Remove(key); s.floats[key] = value; }
         public static void SetString(string key, string value) { Remove(key); s.strings[key] = value; }
-        public static bool HasKey(string key) { return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key); }
-        public static void DeleteKey(string key) { Remove(key); }
-        public static void DeleteAll() { s = new Store(); }
+        public static bool HasKey(string key) { return s.ints.ContainsKey(key) || s.strings.ContainsKey(key); }
     }
 
     public static class Debug
@@ -216,14 +191,9 @@ namespace UnityEngine
         static void Write(string prefix, object message) { Console.Error.WriteLine(prefix + (message ?? "null")); }
 
         public static void Log(object message) { Write("", message); }
-        public static void Log(object message, Object context) { Write("", message); }
-        public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
-        public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
-        public static void LogError(object message, Object context) { Write("Error: ", message); }
         public static void LogException(Exception exception) { Write("Exception: ", exception); }
-        public static void LogException(Exception exception, Object context) { Write("Exception: ", exception); }
     }
 
     public static class Handheld
@@ -251,8 +221,6 @@ namespace UnityEngine.SceneManagement
 
         public string name { get { return d?.name; } }
         public bool isLoaded { get { return d != null && d.loaded; } }
-        public bool IsValid() { return d != null; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
 
         public GameObject[] GetRootGameObjects()
         {
@@ -262,11 +230,6 @@ namespace UnityEngine.SceneManagement
                     if (!g.m_destroyed && g.transform.m_parent == null && g.m_scene == d) res.Add(g);
             return res.ToArray();
         }
-
-        public static bool operator ==(Scene a, Scene b) { return a.d == b.d; }
-        public static bool operator !=(Scene a, Scene b) { return a.d != b.d; }
-        public override bool Equals(object o) { return o is Scene s && s.d == d; }
-        public override int GetHashCode() { return d == null ? 0 : d.GetHashCode(); }
     }
 
     public static class SceneManager
@@ -282,8 +245,6 @@ namespace UnityEngine.SceneManagement
         /// it creates belong to that scene and wake (Awake/OnEnable) when it returns.</summary>
         public static void RegisterBuilder(string sceneName, Action build) { s_builders[sceneName] = build; }
 
-        public static int sceneCount { get { return s_loaded.Count; } }
-        public static Scene GetSceneAt(int index) { return new Scene(s_loaded[index]); }
         public static Scene GetActiveScene() { return new Scene(s_active); }
 
         public static Scene GetSceneByName(string name)
@@ -323,14 +284,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static bool UnloadScene(string sceneName) { return Unload(GetSceneByName(sceneName).d); }
-        public static bool UnloadScene(Scene scene) { return Unload(scene.d); }
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return Done(UnloadScene(sceneName)); }
-        public static AsyncOperation UnloadSceneAsync(Scene scene) { return Done(UnloadScene(scene)); }
-
-        static AsyncOperation Done(bool ok)
-        {
-            return ok ? new AsyncOperation { progress = 1f, isDone = true } : null;
-        }
 
         static bool Unload(SceneData sd)
         {
@@ -353,7 +306,7 @@ namespace UnityEngine.SceneManagement
             s_loaded.Clear();
             s_active = new SceneData { name = "", loaded = true };
             s_loaded.Add(s_active);
-            s_ddol = new SceneData { name = "DontDestroyOnLoad", loaded = true };
+            s_ddol = new SceneData();
         }
     }
 }

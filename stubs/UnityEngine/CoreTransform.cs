@@ -17,7 +17,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_lp; } set { m_lp = value; } }
         public Quaternion localRotation { get { return m_lr; } set { m_lr = value; } }
         public Vector3 localScale { get { return m_ls; } set { m_ls = value; } }
-        public Vector3 localEulerAngles { get { return m_lr.eulerAngles; } set { m_lr = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -51,12 +50,10 @@ namespace UnityEngine
 
         static float Inv(float s) { return s == 0f ? 0f : 1f / s; }
 
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        public void LookAt(Vector3 worldPosition)
         {
             Vector3 dir = worldPosition - position;
-            if (dir != Vector3.zero) rotation = Quaternion.LookRotation(dir, worldUp);
+            if (dir != Vector3.zero) rotation = Quaternion.LookRotation(dir, Vector3.up);
         }
 
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
