@@ -4,9 +4,6 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public AudioClip() { }
-        public AudioClip(string name) { this.name = name; }
-
         public float length => 1f;
     }
 

@@ -15,7 +15,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Escape = 27, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325,
+        Escape = 27, Mouse0 = 323, Mouse1 = 324,
     }
 
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }

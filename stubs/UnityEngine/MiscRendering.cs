@@ -1,29 +1,23 @@
-// Stand-in for the Unity engine's Renderer, MeshRenderer, Material, Sprite, ParticleSystem and Animation
+// Stand-in for the Unity engine's Renderer, Material, Sprite, ParticleSystem and Animation
 // (plain replacement; the engine is not available). Nothing is drawn: art is a blank placeholder with a name.
 namespace UnityEngine
 {
     public class Renderer : Component
     {
-        public bool enabled = true;
-
         // Not Unity API: local size of what this renderer draws (tk2d sprites and texts set it).
         public Vector3 size = new Vector3(1f, 1f, 0f);
 
-        // World box: centred on the transform, size scaled by its world scale.
+        // World box: the size scaled by the transform's world scale.
         public Bounds bounds
         {
             get
             {
                 Vector3 s = Vector3.Scale(size, transform.lossyScale);
-                return new Bounds(transform.position, new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)));
+                return new Bounds(new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)));
             }
         }
 
         public Material material;
-    }
-
-    public class MeshRenderer : Renderer
-    {
     }
 
     public class Material : Object
@@ -43,11 +37,9 @@ namespace UnityEngine
     {
     }
 
-    // Legacy animation component without clips: Play only records that it was asked to play.
+    // Legacy animation component without clips: there is nothing to play.
     public class Animation : Behaviour
     {
-        public bool isPlaying { get; private set; }
-
-        public bool Play() { isPlaying = true; return true; }
+        public bool Play() { return true; }
     }
 }

@@ -54,21 +54,18 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider == null ? null : collider.transform;
     }
 
     public static class Physics
     {
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity)
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
         {
             List<RaycastHit> hits = new List<RaycastHit>();
             foreach (BoxCollider c in BoxCollider.Live())
             {
                 float t = c.Enter(ray);
                 if (t >= 0f && t <= maxDistance)
-                    hits.Add(new RaycastHit { collider = c, point = ray.GetPoint(t), distance = t });
+                    hits.Add(new RaycastHit { collider = c });
             }
             return hits.ToArray();
         }

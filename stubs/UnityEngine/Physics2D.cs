@@ -59,11 +59,9 @@ namespace UnityEngine
 
     public class Collision2D
     {
-        // The other object's collider, and the collider that receives the message.
+        // The other object's collider.
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
     }
 
     public static class Physics2D
@@ -106,9 +104,9 @@ namespace UnityEngine
             {
                 // An earlier message may have switched either one off.
                 if (circle == null || box == null) continue;
-                circle.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { collider = box, otherCollider = circle }, SendMessageOptions.DontRequireReceiver);
+                circle.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { collider = box }, SendMessageOptions.DontRequireReceiver);
                 if (circle == null || box == null) continue;
-                box.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { collider = circle, otherCollider = box }, SendMessageOptions.DontRequireReceiver);
+                box.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { collider = circle }, SendMessageOptions.DontRequireReceiver);
             }
         }
     }

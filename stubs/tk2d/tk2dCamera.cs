@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class tk2dCamera : MonoBehaviour
 {
-    // World-size rectangle the orthographic camera shows, centred on 0.
+    // Width and height of what the orthographic camera shows, in world units.
     public Rect ScreenExtents
     {
         get
@@ -11,7 +11,7 @@ public class tk2dCamera : MonoBehaviour
             Camera cam = GetComponent<Camera>();
             float height = 2f * cam.orthographicSize;
             float width = height * cam.aspect;
-            return new Rect(-width * 0.5f, -height * 0.5f, width, height);
+            return new Rect { width = width, height = height };
         }
     }
 }
