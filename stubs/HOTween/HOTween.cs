@@ -19,19 +19,15 @@ namespace Holoville.HOTween
     public enum EaseType
     {
         Linear,
-        EaseInSine, EaseOutSine, EaseInOutSine,
+        EaseInOutSine,
         EaseInQuad, EaseOutQuad, EaseInOutQuad,
-        EaseInCubic, EaseOutCubic, EaseInOutCubic,
-        EaseInQuart, EaseOutQuart, EaseInOutQuart,
-        EaseInQuint, EaseOutQuint, EaseInOutQuint,
-        EaseInExpo, EaseOutExpo, EaseInOutExpo,
-        EaseInCirc, EaseOutCirc, EaseInOutCirc,
-        EaseInElastic, EaseOutElastic, EaseInOutElastic,
-        EaseInBack, EaseOutBack, EaseInOutBack,
-        EaseInBounce, EaseOutBounce, EaseInOutBounce
+        EaseInQuart,
+        EaseOutElastic,
+        EaseOutBack,
+        EaseOutBounce
     }
 
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart, Yoyo }
 
     public enum PathType { Linear, Curved }
 
@@ -82,7 +78,6 @@ namespace Holoville.HOTween
         }
 
         public static int Kill(string id) { return Each(t => t.id == id, true); }
-        public static int Kill(int intId) { return Each(t => t.intId == intId, true); }
         // A tweener or sequence itself, or a target: every tweener on it and every sequence holding one.
         public static int Kill(object target) { return Each(Filter(target), true); }
 
@@ -136,52 +131,40 @@ namespace Holoville.HOTween
     {
         internal readonly List<KeyValuePair<string, ABSTweenPlugin>> props = new List<KeyValuePair<string, ABSTweenPlugin>>();
         internal EaseType ease = HOTween.defEaseType;
-        internal float overshootOrAmplitude = float.NaN, period;
+        internal float amplitude = float.NaN, period;
 
-        public TweenParms Prop(string propName, object endValue) { return Prop(propName, endValue, false); }
-
-        public TweenParms Prop(string propName, object endValue, bool isRelative)
+        public TweenParms Prop(string propName, object endValue)
         {
             ABSTweenPlugin p = endValue as ABSTweenPlugin
                 ?? (endValue is Quaternion q ? new PlugQuaternion(q) : (ABSTweenPlugin)new PlugValue(endValue));
-            if (isRelative) p.isRelative = true;
             props.Add(new KeyValuePair<string, ABSTweenPlugin>(propName, p));
             return this;
         }
 
         public TweenParms Ease(EaseType easeType) { ease = easeType; return this; }
-        public TweenParms Ease(EaseType easeType, float overshootOrAmplitude) { ease = easeType; this.overshootOrAmplitude = overshootOrAmplitude; return this; }
-        public TweenParms Ease(EaseType easeType, float amplitude, float period) { ease = easeType; overshootOrAmplitude = amplitude; this.period = period; return this; }
+        public TweenParms Ease(EaseType easeType, float amplitude, float period) { ease = easeType; this.amplitude = amplitude; this.period = period; return this; }
     }
 
     // Robert Penner's easing equations. t: elapsed seconds in [0, d]; returns the eased fraction.
     internal static class Easing
     {
-        public static float Calc(EaseType e, float t, float d, float p1, float p2)
+        const float BackOvershoot = 1.70158f;
+
+        public static float Calc(EaseType e, float t, float d, float amplitude, float period)
         {
             if (d <= 0) return 1;
-            float x = Math.Clamp(t / d, 0f, 1f);
-            if (e == EaseType.Linear) return x;
-            int fam = ((int)e - 1) / 3, mode = ((int)e - 1) % 3; // mode 0 In, 1 Out, 2 InOut
-            if (fam == 7) return Elastic(mode, x, d, p1, p2);
-            float s = float.IsNaN(p1) ? 1.70158f : p1;
-            if (fam == 8 && mode == 2) s *= 1.525f;
-            Func<float, float> fin = u => In(fam, u, s);
-            if (mode == 0) return fin(x);
-            if (mode == 1) return 1 - fin(1 - x);
-            return x < 0.5f ? fin(2 * x) / 2 : 1 - fin(2 - 2 * x) / 2;
-        }
-
-        static float In(int fam, float x, float s)
-        {
-            switch (fam)
+            float x = Math.Clamp(t / d, 0f, 1f), u = 1 - x;
+            switch (e)
             {
-                case 0: return 1 - MathF.Cos(x * MathF.PI / 2);
-                case 5: return x == 0 ? 0 : MathF.Pow(2, 10 * (x - 1));
-                case 6: return 1 - MathF.Sqrt(1 - x * x);
-                case 8: return x * x * ((s + 1) * x - s);
-                case 9: return 1 - BounceOut(1 - x);
-                default: return MathF.Pow(x, fam + 1); // Quad, Cubic, Quart, Quint
+                case EaseType.EaseInOutSine: return (1 - MathF.Cos(x * MathF.PI)) / 2;
+                case EaseType.EaseInQuad: return x * x;
+                case EaseType.EaseOutQuad: return 1 - u * u;
+                case EaseType.EaseInOutQuad: return x < 0.5f ? 2 * x * x : 1 - 2 * u * u;
+                case EaseType.EaseInQuart: return x * x * x * x;
+                case EaseType.EaseOutElastic: return ElasticOut(x, d, amplitude, period);
+                case EaseType.EaseOutBack: return 1 - u * u * ((BackOvershoot + 1) * u - BackOvershoot);
+                case EaseType.EaseOutBounce: return BounceOut(x);
+                default: return x; // Linear
             }
         }
 
@@ -193,20 +176,15 @@ namespace Holoville.HOTween
             x -= 2.625f / 2.75f; return 7.5625f * x * x + 0.984375f;
         }
 
-        static float Elastic(int mode, float x, float d, float a, float p)
+        static float ElasticOut(float x, float d, float a, float p)
         {
             if (x == 0) return 0;
             if (x == 1) return 1;
-            if (p == 0) p = d * (mode == 2 ? 0.3f * 1.5f : 0.3f);
+            if (p == 0) p = d * 0.3f;
             float s;
             if (float.IsNaN(a) || a < 1) { a = 1; s = p / 4; }
             else s = p / (2 * MathF.PI) * MathF.Asin(1 / a);
-            Func<float, float> w = u => MathF.Sin((u * d - s) * (2 * MathF.PI) / p);
-            if (mode == 0) { x -= 1; return -(a * MathF.Pow(2, 10 * x) * w(x)); }
-            if (mode == 1) return a * MathF.Pow(2, -10 * x) * w(x) + 1;
-            x = x * 2 - 1;
-            if (x < 0) return -0.5f * (a * MathF.Pow(2, 10 * x) * w(x));
-            return a * MathF.Pow(2, -10 * x) * w(x) * 0.5f + 1;
+            return a * MathF.Pow(2, -10 * x) * MathF.Sin((x * d - s) * (2 * MathF.PI) / p) + 1;
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for HOTween's value plugins (Holoville.HOTween.Plugins: PlugQuaternion, PlugVector3Path, and the
-// plain-value plugin for float, int, Vector2, Vector3 and Color): plain replacement.
+// plain-value plugin for float, Vector3 and Color): plain replacement.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,7 +8,6 @@ namespace Holoville.HOTween.Plugins
 {
     public abstract class ABSTweenPlugin
     {
-        internal bool isRelative;
         internal EaseType? ease; // a plugin's own ease overrides the tween's
 
         internal ABSTweenPlugin Clone() { return (ABSTweenPlugin)MemberwiseClone(); }
@@ -16,8 +15,8 @@ namespace Holoville.HOTween.Plugins
         // current: the property's value when the tween starts; type: the property's type.
         internal abstract void Startup(object current, Type type, bool isFrom);
 
-        // f: eased fraction (may leave 0..1 for Back/Elastic); inc: incremental loops done.
-        internal abstract object Get(float f, int inc);
+        // f: eased fraction (may leave 0..1 for Back/Elastic).
+        internal abstract object Get(float f);
 
         internal static float[] Lerp(float[] s, float[] e, float f)
         {
@@ -31,7 +30,7 @@ namespace Holoville.HOTween.Plugins
         }
     }
 
-    // float, double, int, Vector2, Vector3, Color.
+    // float, Vector3, Color.
     internal class PlugValue : ABSTweenPlugin
     {
         readonly float[] value;
@@ -44,25 +43,16 @@ namespace Holoville.HOTween.Plugins
         {
             this.type = type;
             float[] cur = ToArray(current);
-            float[] to = value;
-            if (isRelative)
-            {
-                to = Lerp(cur, value, 0); // cur, padded to the longer length
-                for (int i = 0; i < value.Length; i++) to[i] += value[i];
-            }
-            if (isFrom) { start = to; end = cur; } else { start = cur; end = to; }
+            if (isFrom) { start = value; end = cur; } else { start = cur; end = value; }
         }
 
-        internal override object Get(float f, int inc) { return FromArray(type, Lerp(start, end, f + inc)); }
+        internal override object Get(float f) { return FromArray(type, Lerp(start, end, f)); }
 
         static float[] ToArray(object v)
         {
             switch (v)
             {
                 case float f: return new[] { f };
-                case double d: return new[] { (float)d };
-                case int i: return new float[] { i };
-                case Vector2 a: return new[] { a.x, a.y };
                 case Vector3 a: return new[] { a.x, a.y, a.z };
                 case Color c: return new[] { c.r, c.g, c.b, c.a };
             }
@@ -73,9 +63,6 @@ namespace Holoville.HOTween.Plugins
         {
             Func<int, float> g = i => i < a.Length ? a[i] : 0;
             if (t == typeof(float)) return g(0);
-            if (t == typeof(double)) return (double)g(0);
-            if (t == typeof(int)) return (int)Math.Round(g(0));
-            if (t == typeof(Vector2)) return new Vector2(g(0), g(1));
             if (t == typeof(Vector3)) return new Vector3(g(0), g(1), g(2));
             if (t == typeof(Color)) return new Color(g(0), g(1), g(2), g(3));
             throw new ArgumentException("HOTween: can't tween a property of type " + t.Name);
@@ -86,6 +73,7 @@ namespace Holoville.HOTween.Plugins
     public class PlugQuaternion : ABSTweenPlugin
     {
         readonly Vector3 value;
+        readonly bool isRelative;
         bool beyond360;
         Vector3 start, end;
 
@@ -122,7 +110,7 @@ namespace Holoville.HOTween.Plugins
             return d;
         }
 
-        internal override object Get(float f, int inc) { return Quaternion.Euler(start + (end - start) * (f + inc)); }
+        internal override object Get(float f) { return Quaternion.Euler(start + (end - start) * f); }
     }
 
     // Moves a Vector3 along a path that starts at the current value and runs through the given points,
@@ -165,17 +153,16 @@ namespace Holoville.HOTween.Plugins
                            + (3f * p1 - p0 - 3f * p2 + p3) * (t * t * t));
         }
 
-        internal override object Get(float f, int inc)
+        internal override object Get(float f)
         {
-            Vector3 shift = (pts[pts.Length - 1] - pts[0]) * inc;
-            if (pts.Length < 2) return pts[0] + shift;
+            if (pts.Length < 2) return pts[0];
             float total = lengths[lengths.Length - 1];
             float want = Math.Clamp(f, 0, 1) * total;
             int k = 1;
             while (k < lengths.Length - 1 && lengths[k] < want) k++;
             float seg = lengths[k] - lengths[k - 1];
             float u = (k - 1 + (seg > 0 ? (want - lengths[k - 1]) / seg : 1)) / Steps;
-            return Point(u) + shift;
+            return Point(u);
         }
     }
 }

@@ -21,14 +21,12 @@ namespace Holoville.HOTween
         internal float elapsed; // total time played, all loops
 
         public bool destroyed { get; private set; }
-        public bool isComplete { get; private set; }
         public float duration { get; protected set; } // one loop
 
         // Time one run takes inside a sequence (an infinite tween counts one loop).
         internal float Span { get { return loops < 0 ? duration : duration * loops; } }
 
         public void Play() { paused = false; }
-        public void Pause() { paused = true; }
 
         public virtual void Kill() { destroyed = true; }
 
@@ -38,7 +36,6 @@ namespace Holoville.HOTween
             if (destroyed || loops < 0) return;
             elapsed = Span;
             Apply(elapsed);
-            isComplete = true;
             try { if (onComplete != null) onComplete(); }
             finally { Kill(); }
         }
@@ -78,7 +75,7 @@ namespace Holoville.HOTween
         readonly object target;
         readonly bool isFrom;
         readonly EaseType ease;
-        readonly float p1, p2;
+        readonly float amplitude, period;
         readonly List<KeyValuePair<MemberInfo, ABSTweenPlugin>> props = new List<KeyValuePair<MemberInfo, ABSTweenPlugin>>();
         bool started;
 
@@ -88,7 +85,7 @@ namespace Holoville.HOTween
             this.duration = duration;
             this.isFrom = isFrom;
             parms.CopyTo(this);
-            ease = parms.ease; p1 = parms.overshootOrAmplitude; p2 = parms.period;
+            ease = parms.ease; amplitude = parms.amplitude; period = parms.period;
             foreach (var kv in parms.props)
             {
                 MemberInfo m = FindMember(target.GetType(), kv.Key);
@@ -134,13 +131,12 @@ namespace Holoville.HOTween
                 }
             }
             float t = Local(total, out int loop);
-            int inc = loopType == LoopType.Incremental ? loop : 0;
             foreach (var kv in props)
             {
                 ABSTweenPlugin plug = kv.Value;
-                float f = duration > 0 ? Easing.Calc(plug.ease ?? ease, t, duration, p1, p2)
+                float f = duration > 0 ? Easing.Calc(plug.ease ?? ease, t, duration, amplitude, period)
                                        : (loopType == LoopType.Yoyo && loop % 2 == 1 ? 0 : 1);
-                SetValue(kv.Key, plug.Get(f, inc));
+                SetValue(kv.Key, plug.Get(f));
             }
         }
 
