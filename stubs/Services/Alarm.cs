@@ -9,9 +9,8 @@ namespace PriveLio
     {
         public class Entry
         {
-            public string key, title, message;
+            public string key, message;
             public DateTime fireTime;
-            public bool repeat;
         }
 
         // Not device API: the alarms registered and not yet unregistered, for tests to read.
@@ -25,7 +24,7 @@ namespace PriveLio
         public static void Register(string key, string title, string message, DateTime fireTime, bool repeat)
         {
             Debug.Log("Alarm.Register " + key + " at " + fireTime + (repeat ? " (repeat)" : "") + ": " + title + " - " + message);
-            Registered.Add(new Entry { key = key, title = title, message = message, fireTime = fireTime, repeat = repeat });
+            Registered.Add(new Entry { key = key, message = message, fireTime = fireTime });
         }
 
         public static void AllUnregister()

@@ -1,26 +1,17 @@
-// Stand-in for the Spine skeletal animation runtime (Spine: AnimationState, TrackEntry, Animation) and its Unity
+// Stand-in for the Spine skeletal animation runtime (Spine: AnimationState, TrackEntry) and its Unity
 // component (Spine.Unity: SkeletonAnimation). There is no skeleton data: every animation lasts a fixed stand-in length.
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace Spine
 {
-    public class Animation
-    {
-        public Animation(string name, float duration) { Name = name; Duration = duration; }
-        public string Name { get; private set; }
-        public float Duration { get; private set; }
-    }
-
+    // The animation a track plays: whether it loops and how long it has played.
     public class TrackEntry
     {
-        internal TrackEntry(int trackIndex, Animation animation, bool loop) { TrackIndex = trackIndex; Animation = animation; Loop = loop; }
-        public int TrackIndex { get; private set; }
-        public Animation Animation { get; private set; }
-        public bool Loop { get; set; }
-        public float Time { get; set; }
-        public float EndTime { get { return Animation.Duration; } }
-        public override string ToString() { return Animation.Name; }
+        internal readonly bool loop;
+        internal float time;
+
+        internal TrackEntry(bool loop) { this.loop = loop; }
     }
 
     public class AnimationState
@@ -37,10 +28,8 @@ namespace Spine
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
             while (tracks.Count <= trackIndex) tracks.Add(null);
-            return tracks[trackIndex] = new TrackEntry(trackIndex, new Animation(animationName, StandInLength), loop);
+            return tracks[trackIndex] = new TrackEntry(loop);
         }
-
-        public TrackEntry GetCurrent(int trackIndex) { return trackIndex < tracks.Count ? tracks[trackIndex] : null; }
 
         public void Update(float delta)
         {
@@ -48,10 +37,10 @@ namespace Spine
             {
                 TrackEntry e = tracks[i];
                 if (e == null) continue;
-                float last = e.Time, end = e.EndTime;
-                e.Time += delta;
-                bool done = e.Loop ? (int)(last / end) < (int)(e.Time / end) : last < end && e.Time >= end;
-                if (done && Complete != null) Complete(this, i, (int)(e.Time / end));
+                float last = e.time, end = StandInLength;
+                e.time += delta;
+                bool done = e.loop ? (int)(last / end) < (int)(e.time / end) : last < end && e.time >= end;
+                if (done && Complete != null) Complete(this, i, (int)(e.time / end));
             }
         }
     }

@@ -6,7 +6,6 @@ using UnityEngine;
 
 public class tk2dSpriteAnimationClip
 {
-    public string name;
 }
 
 public class tk2dSpriteAnimator : MonoBehaviour
@@ -26,7 +25,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
     {
         tk2dSpriteAnimationClip clip;
         if (!clips.TryGetValue(name, out clip))
-            clips[name] = clip = new tk2dSpriteAnimationClip { name = name };
+            clips[name] = clip = new tk2dSpriteAnimationClip();
         if (Playing && CurrentClip == clip)
             return;
         CurrentClip = clip;

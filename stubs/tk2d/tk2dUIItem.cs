@@ -7,12 +7,7 @@ public class tk2dUIItem : MonoBehaviour
 {
     public event Action OnDown;
     public event Action OnUp;
-    public event Action OnClick;
     public event Action OnRelease;
-    public event Action<tk2dUIItem> OnDownUIItem;
-    public event Action<tk2dUIItem> OnUpUIItem;
-    public event Action<tk2dUIItem> OnClickUIItem;
-    public event Action<tk2dUIItem> OnReleaseUIItem;
 
     public GameObject sendMessageTarget;
     public string SendMessageOnClickMethodName = "";
@@ -27,13 +22,8 @@ public class tk2dUIItem : MonoBehaviour
         if (box != null && !box.enabled)
             return;
         if (OnDown != null) OnDown();
-        if (OnDownUIItem != null) OnDownUIItem(this);
         if (OnRelease != null) OnRelease();
-        if (OnReleaseUIItem != null) OnReleaseUIItem(this);
         if (OnUp != null) OnUp();
-        if (OnUpUIItem != null) OnUpUIItem(this);
-        if (OnClick != null) OnClick();
-        if (OnClickUIItem != null) OnClickUIItem(this);
         if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnClickMethodName))
             sendMessageTarget.SendMessage(SendMessageOnClickMethodName, this, SendMessageOptions.DontRequireReceiver);
     }

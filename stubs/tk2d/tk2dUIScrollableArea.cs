@@ -1,6 +1,5 @@
 // Stand-in for the 2D Toolkit's tk2dUIScrollableArea; plain replacement: no swiping, Value moves contentContainer
 // along the scroll axis by Value * (ContentLength - VisibleAreaLength) (Y: up, X: left, as tk2d does).
-using System;
 using UnityEngine;
 
 public class tk2dUIScrollableArea : MonoBehaviour
@@ -11,7 +10,6 @@ public class tk2dUIScrollableArea : MonoBehaviour
     public GameObject contentContainer;
     public GameObject sendMessageTarget;
     public string SendMessageOnScrollMethodName = "";
-    public event Action<tk2dUIScrollableArea> OnScroll;
 
     float contentLength = 1f, visibleAreaLength = 1f, percent;
 
@@ -28,8 +26,6 @@ public class tk2dUIScrollableArea : MonoBehaviour
                 return;
             percent = value;
             UpdateContentPosition();
-            if (OnScroll != null)
-                OnScroll(this);
             if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnScrollMethodName))
                 sendMessageTarget.SendMessage(SendMessageOnScrollMethodName, this, SendMessageOptions.DontRequireReceiver);
         }
