@@ -295,7 +295,7 @@ public class HostApp
     {
         var t = d is Bling b ? b.bling.transform : d is ChangeShine c ? c.arrow1.transform : d is JellyButtonTween j ? j.target
             : d is StretcherForm f ? f.form.transform : d is EffectClear e ? e.sprites[0].transform : d.transform;
-        var sprite = t.GetComponentInChildren<tk2dBaseSprite>();
+        var sprite = t.GetComponentsInChildren<tk2dBaseSprite>().FirstOrDefault();
         return string.Format(CultureInfo.InvariantCulture, "pos {0:0.##} {1:0.##}, turn {2:0}, scale {3:0.##}, alpha {4:0.##}",
             t.position.x, t.position.y, t.eulerAngles.z, t.localScale.x, sprite != null ? sprite.color.a : 1f);
     }
