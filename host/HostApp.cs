@@ -150,12 +150,12 @@ public class HostApp
     {
         var candidates = new List<tk2dUIItem>();
         var popups = global::Scene.Popups;
-        if (popups.Count > 0)
-            candidates.AddRange(Live<tk2dUIItem>(new[] { RootOf(popups[popups.Count - 1]) }));
+        var top = popups.Count > 0 ? RootOf(popups[popups.Count - 1]) : null;
+        candidates.AddRange(Live<tk2dUIItem>(new[] { top }));
         // The top popup's curtain covers the rest, but for a tutorial without background, which lets
         // touches through to the play scene (GameManager).
-        var tutorial = UnityEngine.Object.FindObjectOfType<TutorialPopupHandler>();
-        if (popups.Count == 0 || (popups[popups.Count - 1] == "TutorialPopup" && tutorial != null && !tutorial.curtainBg.activeSelf))
+        var tutorial = top != null ? top.GetComponent<TutorialPopupHandler>() : null;
+        if (popups.Count == 0 || (tutorial != null && !tutorial.curtainBg.activeSelf))
         {
             candidates.AddRange(Live<tk2dUIItem>(global::Scene.Overlays.Select(RootOf).ToArray()));
             candidates.AddRange(UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().Where(i => i.gameObject.activeInHierarchy));
