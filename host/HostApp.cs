@@ -263,8 +263,10 @@ public class HostApp
         var screens = Screens();
         foreach (var s in screens)
             Print(s.kind + " " + s.name);
-        // Plus what the game made at run time outside any screen (in the active scene, Play).
-        var roots = screens.SelectMany(s => s.roots).Concat(SceneManager.GetActiveScene().GetRootGameObjects()).Distinct().ToList();
+        // Plus what the game made at run time outside any screen: in the active scene (Play), and in the
+        // kept-across-scenes set, where a clone that the pool hands out again has no parent.
+        var kept = Builders.KeptCamera != null ? Builders.KeptCamera.scene.GetRootGameObjects() : new GameObject[0];
+        var roots = screens.SelectMany(s => s.roots).Concat(SceneManager.GetActiveScene().GetRootGameObjects()).Concat(kept).Distinct().ToList();
         foreach (var t in Live<tk2dTextMesh>(roots))
             Print("text " + PathOf(t.transform) + ": " + t.text);
         foreach (var b in Live<tk2dUIItem>(roots))
@@ -293,7 +295,8 @@ public class HostApp
 
     static string Pose(MonoBehaviour d)
     {
-        var t = d is Bling b ? b.bling.transform : d is ChangeShine c ? c.arrow1.transform : d is JellyButtonTween j ? j.target
+        var t = d is BezierSpline && UnityEngine.Object.FindObjectOfType<MainSceneHandler>() is MainSceneHandler m && m.path == d ? m.spaceship.transform
+            : d is Bling b ? b.bling.transform : d is ChangeShine c ? c.arrow1.transform : d is JellyButtonTween j ? j.target
             : d is StretcherForm f ? f.form.transform : d is EffectClear e ? e.sprites[0].transform : d.transform;
         var sprite = t.GetComponentsInChildren<tk2dBaseSprite>().FirstOrDefault();
         return string.Format(CultureInfo.InvariantCulture, "pos {0:0.##} {1:0.##}, turn {2:0}, scale {3:0.##}, alpha {4:0.##}",

@@ -44,12 +44,14 @@ public class DecorTests
             run.Do("wait 0.05");
 
         // Main screen: the logo pops, the shine turns, stars fall, the spaceship flies in along its
-        // path, the comet walks its looping spline.
+        // path (shown on the path's line), the comet walks its looping spline.
         var main = Find<MainSceneHandler>();
+        string Line(string decor) => run.Do("show").Split('\n').Single(l => l.StartsWith("decor " + decor + ":"));
+        string path = Line("MainScene/form/path");
         AllChange(run, 1.5f, ("AnimateScaleUpAndDown", main.logo), ("AnimateShine", Find<AnimateShine>()),
-            ("AnimateMainStar", Find<AnimateMainStar>("star1")), ("BezierSpline path", main.spaceship), ("SplineWalker", Find<SplineWalker>()));
-        string Shine() => run.Do("show").Split('\n').Single(l => l.StartsWith("decor MainScene/form/shine:"));
-        Assert.NotEqual(Shine(), run.Do("wait 0.5") + Shine());
+            ("AnimateMainStar", Find<AnimateMainStar>("star1")), ("SplineWalker", Find<SplineWalker>()));
+        Assert.NotEqual(path, Line("MainScene/form/path"));
+        Assert.NotEqual(Line("MainScene/form/shine"), run.Do("wait 0.5") + Line("MainScene/form/shine"));
         Assert.Equal(main.path.GetPoint(1f), main.spaceship.transform.position);
 
         // A popup's form keeps its size on a tall screen; a popup button springs when pressed.
@@ -59,12 +61,14 @@ public class DecorTests
         AllChange(run, 1f, ("JellyButtonTween", Find<JellyButtonTween>("SettingBgm").target));
         run.Do("tap Close", "wait 1");
 
-        // Play: the swap arrows fade, the how-to-play finger's ring pulses, the clear effect flies out.
+        // Play: the clear effect flies out, also from a clone the pool hands out again (it has no parent
+        // then and is kept across scenes); the swap arrows fade, the how-to-play finger's ring pulses.
         run.Do("tap Play", "wait 2");
         Assert.Contains("popup HowToPlayPopup", run.Do("show"));
+        BMPool.Abandon(BMPool.GetItem("Effect"));
         BMPool.GetItem<Effect>("Effect").ShowEffectClear(Vector3.zero);
-        AllChange(run, 6f, ("ChangeShine", Find<ChangeShine>("ChangeArrows").arrow1), ("AnimateFadeScale", Find<AnimateFadeScale>()),
-            ("EffectClear", Find<EffectClear>().sprites[0]));
+        Assert.NotEqual(Line("Effect/clear"), run.Do("wait 0.5") + Line("Effect/clear"));
+        AllChange(run, 6f, ("ChangeShine", Find<ChangeShine>("ChangeArrows").arrow1), ("AnimateFadeScale", Find<AnimateFadeScale>()));
 
         // Planet map: the planets twinkle, the shooting star runs its line, the trail dots lie along the spline.
         var level = DataContainer<Root>.Data.packages[0].levels[0];

@@ -15,6 +15,9 @@ public static partial class Builders
         return cam;
     }
 
+    // The main camera outlives every scene change: its scene is the kept-across-scenes set.
+    public static GameObject KeptCamera;
+
     static void RegisterBoot()
     {
         Scene("Loading", () =>
@@ -41,6 +44,7 @@ public static partial class Builders
             var camera = Build.Root("Main Camera");
             NewCamera(camera);
             Object.DontDestroyOnLoad(camera);
+            KeptCamera = camera;
             var root = Build.Root("Play");
             root.AddComponent<Director>();
         });

@@ -188,6 +188,7 @@ namespace UnityEngine
         public string tag { get { return m_tag; } set { m_tag = value; } }
 
         internal SceneData SceneOf() { return transform.root.gameObject.m_scene; }
+        public Scene scene { get { return new Scene(SceneOf()); } }
 
         public bool activeSelf { get { return m_active; } }
         public bool activeInHierarchy { get { return m_live && ActiveTree(); } }
