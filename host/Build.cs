@@ -51,8 +51,7 @@ public static class Build
     {
         if (type == typeof(tk2dCamera) && go.GetComponent<Camera>() == null)
             go.AddComponent<Camera>();
-        var c = go.GetComponent(type) ?? go.AddComponent(type);
-        return c;
+        return go.GetComponent(type) ?? go.AddComponent(type);
     }
 
     // The live main camera (or a new one under parent) for `cam` fields.
