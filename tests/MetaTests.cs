@@ -222,6 +222,11 @@ public class MetaTests
         run.Do("wait 3", "tap Play", "wait 3", "tap Planet1", "wait 3");
         Assert.False(Scene.IsPopupOpen());
         Assert.Equal(15, Wallet.GetItemCount("coin"));
+
+        // A device clock set back before the first date opens nothing, and nothing throws.
+        PlayerPrefs.SetString("dailyRewardFirstDate", DateTime.Today.AddDays(1).ToString());
+        Assert.DoesNotContain("Exception", Logged(run, "tap Back", "wait 2", "tap Planet1", "wait 3"));
+        Assert.False(Scene.IsPopupOpen());
     }
 
     [Fact]

@@ -85,7 +85,7 @@ public class SevenDaysPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 		int index = (DateTime.Today - date).Days;
 
 		//7일 이벤트 기간이 지났을경우 굳이 호출하지 않는다.
-		if (index > 6)
+		if (index > 6 || index < 0)
 		{
 			return false;
 		}
