@@ -12,10 +12,11 @@ public class PlayTests
     static GameManager GM => GameUtils.GM;
 
     // Opens planet p's level l as the level select does and closes the level's tutorial message.
-    static GameRun Open(int p, int l)
+    static GameRun Open(int p, int l, System.Action setUp = null)
     {
         var run = new GameRun();
         run.Do("wait 3");
+        setUp?.Invoke();
         Data.currentPackage = Data.packages[p];
         global::Scene.ChangeTo("PlayScene", Data.packages[p].levels[l]);
         run.Do("wait 3", "tap OK", "wait 0.5");
@@ -211,6 +212,20 @@ public class PlayTests
         GM.ComboCount = 9;
         GM.IncreaseScore(10, Cell(5, 5));
         Assert.Equal(score + 60, GM.Score);
+    }
+
+    [Fact]
+    public void FourColourTargetsAndAnIceGoalStillGetTheirSlotsLaidOutAndLettered()
+    {
+        // Planet 2 level 2 (ice and collect) asking for four colours: no slot is left for the ice.
+        var run = Open(1, 1, () =>
+        {
+            Data.packages[1].levels[1].collectBubbles = new[] { 3, 3, 3, 3, 0, 0, 0, 0, 0, 0 };
+            Data.options.record.isBlindMode = true;
+        });
+        var slots = UnityEngine.Object.FindObjectOfType<PlaySceneHandler>().mission.multiTargets;
+        Assert.Equal(4, slots.Select(t => t.transform.localPosition.x).Distinct().Count());
+        Assert.Contains("Mission/Target4/BlindText: D", run.Do("show"));
     }
 
     [Fact]

@@ -19,7 +19,7 @@ public class Mission : MonoBehaviour {
 
 	/// <summary>
 	/// Goals fill slots in a fixed order: bubbles, ice, rock, boss, carrot. Once four slots are
-	/// used, later goals are dropped and the method returns before positioning or blind mode runs.
+	/// used, later goals are dropped.
 	/// </summary>
 	public void UpdateMission(Data.Level level, float interval, bool isSetCallback) {
 		if (isSetCallback) {
@@ -58,11 +58,7 @@ public class Mission : MonoBehaviour {
 			}
 		}
 
-		if (level.isCollectIce) {
-			if (finalIndex >= MAX_COUNT) {
-				return;
-			}
-
+		if (level.isCollectIce && finalIndex < MAX_COUNT) {
 			SetTargetInfo(ref finalIndex, "ICE", "blocker_ice_1", level.numberOfIce, 1f);
 
 			if (isSetCallback) {
@@ -70,11 +66,7 @@ public class Mission : MonoBehaviour {
 			}
 		}
 
-		if (level.isCollectRock) {
-			if (finalIndex >= MAX_COUNT) {
-				return;
-			}
-
+		if (level.isCollectRock && finalIndex < MAX_COUNT) {
 			SetTargetInfo(ref finalIndex, "ROCK", "blocker_stone", level.numberOfRock, 1f);
 
 			if (isSetCallback) {
@@ -82,11 +74,7 @@ public class Mission : MonoBehaviour {
 			}
 		}
 
-		if (level.isDefeatDebby) {
-			if (finalIndex >= MAX_COUNT) {
-				return;
-			}
-
+		if (level.isDefeatDebby && finalIndex < MAX_COUNT) {
 			SetTargetInfo(ref finalIndex, "DEBBY", "mission_debby", 1, 1f);
 
 			if (isSetCallback) {
@@ -95,11 +83,7 @@ public class Mission : MonoBehaviour {
 			
 		}
 
-		if (level.isHarvestTheCarrot) {
-			if (finalIndex >= MAX_COUNT) {
-				return;
-			}
-
+		if (level.isHarvestTheCarrot && finalIndex < MAX_COUNT) {
 			SetTargetInfo(ref finalIndex, "CARROT", "mission_carrot", 1, 1f);
 
 			if (isSetCallback) {
