@@ -54,6 +54,17 @@ public class DecorTests
         Assert.NotEqual(Line("MainScene/form/shine"), run.Do("wait 0.5") + Line("MainScene/form/shine"));
         Assert.Equal(main.path.GetPoint(1f), main.spaceship.transform.position);
 
+        // A star lifted by a reference object (the logo, 4 up) starts no higher than 9 + 4, however often it restarts.
+        var star = Find<AnimateMainStar>("star1");
+        star.maxYObject = main.logo.gameObject;
+        for (int i = 0; i < 6; i++)
+        {
+            star.gameObject.SetActive(false);
+            star.gameObject.SetActive(true);
+            run.Do("wait 0.05");
+            Assert.True(star.transform.localPosition.y <= 13f);
+        }
+
         // A popup's form keeps its size on a tall screen; a popup button springs when pressed.
         run.Do("key escape", "wait 1");
         Assert.Equal(Vector3.one, Find<StretcherForm>().form.transform.localScale);

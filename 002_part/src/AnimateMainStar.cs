@@ -38,7 +38,7 @@ public class AnimateMainStar : MonoBehaviour {
 
 	IEnumerator CoStartAnimation() {
 
-		this.maxY += (maxYObject != null) ? maxYObject.transform.localPosition.y : 0;
+		float maxY = this.maxY + ((maxYObject != null) ? maxYObject.transform.localPosition.y : 0);
 		Vector3 offset = new Vector3(-4, -4, 0);
 
 		yield return new WaitForSeconds(this.initDelay);
@@ -50,9 +50,9 @@ public class AnimateMainStar : MonoBehaviour {
 			float y;
 			if(x >= 5) {
 				x = 9;
-				y = Random.Range(this.minY, this.maxY);	
+				y = Random.Range(this.minY, maxY);	
 			} else {
-				y = this.maxY;
+				y = maxY;
 			}
 
 			offset.x = Random.Range(-6f, -9f);
