@@ -42,6 +42,8 @@ public class DrawLine : MonoBehaviour
     {
         availableShow = false;
         HidePoints();
+        // Forgets the aim, so showing the guide again redraws the hidden dots even for the same direction.
+        lastDirection = Vector3.zero;
     }
 
     void HidePoints()
