@@ -1270,7 +1270,7 @@ public class GameManager : MonoBehaviour
 				Grid g = grid.Get(matchGridSets[i][j].PT);
 				if (g.IsClearBubble)
 				{
-					matchGridSets[i].RemoveAt(j);
+					matchGridSets[i].RemoveAt(j--);
 					continue;
 				}
 				g.State = GRID_STATE.MATCH;
@@ -1835,6 +1835,7 @@ public class GameManager : MonoBehaviour
 			for (int i = 0; i < CurrentLevel.bossAttackBubbleCount && attackableGrid.Count > 0; i++)
 			{
 				Grid target = attackableGrid[UnityEngine.Random.Range(0, attackableGrid.Count)];
+				attackableGrid.Remove(target);
 				
 				target.CreateCover(b);
 				Bubble cover = target.GetCover();
