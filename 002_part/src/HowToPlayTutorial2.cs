@@ -150,6 +150,7 @@ public class HowToPlayTutorial2 : MonoBehaviour {
 
 			shootBubble.transform.position = movePaths[i];
 			yield return null;
+			time += Time.deltaTime;
 		}
 
 		// Snaps onto the target at the end, since the traced path stops one step short at the
