@@ -34,10 +34,6 @@ public class RewardItem : MonoBehaviour
 		type = _type;
 		count = _count;
 
-		// * 갯수를 표시한다
-		countText.text = count.ToString(); 
-		countText.Commit();
-				
 		switch (type)
 		{
 			case REWARD_ITEM_TYPE.COIN:
@@ -75,6 +71,10 @@ public class RewardItem : MonoBehaviour
 				PriveLio.Diagnostics.Debugger.Assert(false, "SevenDaysPopup rewardItem is null");
 				break;
 		}
+
+		// * 갯수를 표시한다
+		countText.text = count.ToString(); 
+		countText.Commit();
 
 		// Past days are dimmed; a checkmark replaces the item only if it was collected.
 		if (day < today)
