@@ -33,10 +33,9 @@ public class ScoreProgress : MonoBehaviour
 			if (achievedStarCount != value &&
 				achievedStarCount < value)
 			{
-				achievedStarCount = value;
-				// Animates only the newest star. A jump from 0 to 3 in one score change animates
-				// the third star alone.
-				AnimationAchievedStar(achievedStarCount - 1);
+				// Animates every star the change reaches, so a jump from 0 to 3 animates all three.
+				while (achievedStarCount < value)
+					AnimationAchievedStar(achievedStarCount++);
 			}
 		}
 	}
