@@ -208,7 +208,7 @@ public class TutorialPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
                 arrow.transform.eulerAngles = new Vector3(0f, 0f, 315f);
                 break;
             case ArrowDirection.RightDown :
-                arrow.transform.eulerAngles = new Vector3(0f, 0f, 215f);
+                arrow.transform.eulerAngles = new Vector3(0f, 0f, 225f);
                 break;
             case ArrowDirection.Left :
                 arrow.transform.eulerAngles = new Vector3(0f, 0f, 90f);
