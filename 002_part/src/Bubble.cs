@@ -127,6 +127,7 @@ public class Bubble : BMRecycler
         this.collider.radius = 0.4f;
 		
 		this.transform.rotation = Quaternion.Euler(0, 0, 0);
+		this.prevAngle = 0;
 
         this.blindText.gameObject.SetActive(false);
 
