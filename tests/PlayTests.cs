@@ -270,10 +270,11 @@ public class PlayTests
         Assert.Contains("shooter Y next R", seen[2]);
         Assert.Contains("shooter R next M", seen[3]);
 
-        run = Open(0, 2);
+        // Planet 1 level 5 asks for mint (2) alone, so a lone mint on the board is the only colour left.
+        run = Open(0, 4);
         foreach (var only in new[] { false, true })
         {
-            Lay(only ? new[] { (11, 13, 1) } : new[] { (11, 13, 0), (12, 13, 1) });
+            Lay(only ? new[] { (11, 13, 2) } : new[] { (11, 13, 0), (12, 13, 1) });
             var colours = new List<int>();
             for (int i = 0; i < 30; i++)
             {
@@ -283,7 +284,7 @@ public class PlayTests
                 colours.Add(GM.nextShooter.colorIndex);
             }
             if (only)
-                Assert.All(colours, c => Assert.Equal(1, c));
+                Assert.All(colours, c => Assert.Equal(2, c));
             else
                 Assert.DoesNotContain(Enumerable.Range(0, colours.Count - 3), i => colours.Skip(i).Take(4).Distinct().Count() == 1);
         }

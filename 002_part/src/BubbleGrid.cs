@@ -251,8 +251,8 @@ public class BubbleGrid : MonoBehaviour
             for (int i = 0; i < GameUtils.GM.BubbleCounts.Length; i++)
             {
                 // Here i is used both as an index into BubbleCounts and as a colour value, and a
-                // colour with a count of zero or less is skipped.
-                if (GameUtils.GM.BubbleCounts[i] <= 0 || !colorIndex.Contains(i))
+                // colour the level does not ask for is skipped.
+                if (GameUtils.GM.CurrentLevel.collectBubbles[i] <= 0 || !colorIndex.Contains(i))
                     continue;
 
                 // A colour stays remaining while fewer have been collected than the level
