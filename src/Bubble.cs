@@ -6,7 +6,7 @@ using Data;
 using Spine.Unity;
 
 /// <summary>
-/// Pooled bubble or cover. SetBubble, SetCover and SetCattot reuse the instance after Reset.
+/// Pooled bubble or cover. SetBubble, SetCover and SetCarrot reuse the instance after Reset.
 /// </summary>
 public class Bubble : BMRecycler
 {
@@ -212,7 +212,7 @@ public class Bubble : BMRecycler
             this.fgSprite.gameObject.SetActive(true);
             this.fgSprite.spriteName = "crystal_boss";
         }
-		else if(this.typeIndex == 7)
+		else if(this.typeIndex == (int)BUBBLE_TYPE.BOMB)
 		{
             this.tk2dAnimator.StopAndResetFrame();
             this.tk2dAnimator.transform.localPosition = new Vector3(0.335f, 0.375f, -0.1f);
@@ -227,7 +227,7 @@ public class Bubble : BMRecycler
         this.isCover = false;
 	}
 
-    public void SetCattot()
+    public void SetCarrot()
     {
         Reset();
 		this.sprite.spriteName = "mission_carrot";
@@ -266,7 +266,7 @@ public class Bubble : BMRecycler
 		sprite.spriteName	= this.bd.GetSprite(this.strength);
 
         // Cover type 1 starts at zero scale and grows to full size in 0.3 seconds.
-        if (this.typeIndex == 1)
+        if (this.typeIndex == (int)BUBBLE_TYPE.INVADER)
         {
             sprite.scale = Vector3.zero;
             this.puddingAni.enabled = true;
@@ -494,8 +494,8 @@ public class Bubble : BMRecycler
     {
         float dx = to.x - from.x;
         float dy = to.y - from.y;
-        float rad = RadianToDegree(Mathf.Atan2(dy, dx));
-        return rad + 270;
+        float deg = RadianToDegree(Mathf.Atan2(dy, dx));
+        return deg + 270;
     }
 
     float RadianToDegree(float rad)

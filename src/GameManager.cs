@@ -803,8 +803,7 @@ public class GameManager : MonoBehaviour
 			}
 
 			// 이동궤적 좌표를 담아둔다.
-			Point path = Coordinate.WorldToPuzzle(grid.transform.InverseTransformPoint(curPos));
-			pointPath.Add(path);
+			pointPath.Add(Coordinate.WorldToPuzzle(grid.transform.InverseTransformPoint(curPos)));
 
 			// Each step is 0.375 bubble heights, so a bubble cannot jump past a whole cell between
 			// two collision checks.
@@ -836,7 +835,7 @@ public class GameManager : MonoBehaviour
 				nextPos = hitWallPos;
 
 				// Reflecting about the x axis flips only the horizontal part of the direction. The
-				// bounce at line 798 flips only the vertical part.
+				// top and bottom bounce below flips only the vertical part.
 				direction = Vector3.Reflect(direction, new Vector3(1, 0, 0).normalized);
 
 				reflectCount++;
@@ -888,7 +887,7 @@ public class GameManager : MonoBehaviour
 						// The shot is placed if it makes a match of three or more; a shot that
 						// would not match is only placed when IsSafety(true) passes. Placing it
 						// starts the cluster turning from the impact.
-						if (IsAvaileMatch(pointPath[i]))
+						if (IsAvailableMatch(pointPath[i]))
 						{
 							grid.DestroyBubble(pointPath[i], (BUBBLE_TYPE)moveShooter.typeIndex);
 							isSet = true;
@@ -946,7 +945,7 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	/// <param name="destPoint"></param>
 	/// <returns></returns>
-	private bool IsAvaileMatch(Point destPoint)
+	private bool IsAvailableMatch(Point destPoint)
 	{
 		Grid destGrid = grid.Get(destPoint);
 		List<List<Grid>> matchGridSets = new List<List<Grid>>();
@@ -998,8 +997,7 @@ public class GameManager : MonoBehaviour
 				time += Time.deltaTime;
 			}
 
-			Point path = Coordinate.WorldToPuzzle(grid.transform.InverseTransformPoint(curPos));
-			attackPointPaths.Add(path);
+			attackPointPaths.Add(Coordinate.WorldToPuzzle(grid.transform.InverseTransformPoint(curPos)));
 
 			Vector3 nextPos = curPos + direction * (Coordinate.sizeY * 0.5f);
 
@@ -1319,7 +1317,7 @@ public class GameManager : MonoBehaviour
 					if (c != null)
 					{
                         // 침공몬스터 destroy
-                        if (c.typeIndex == 1)
+                        if (c.typeIndex == (int)BUBBLE_TYPE.INVADER)
                             BMSoundHelper.Play("bubble_decInvader", false, 1f);
 
 						matchScore += GetDestroyScore(true, c) * (c.GetStrength() + 1);
@@ -1345,7 +1343,7 @@ public class GameManager : MonoBehaviour
 					if (destroyCoverGrids.Contains(g) && c != null)
 					{
                         // 침공몬스터 destroy
-                        if (c.typeIndex == 1)
+                        if (c.typeIndex == (int)BUBBLE_TYPE.INVADER)
                             BMSoundHelper.Play("bubble_decInvader", false, 1f);
 
 						matchScore += GetDestroyScore(true, c);
@@ -1390,7 +1388,7 @@ public class GameManager : MonoBehaviour
 
             // 침공몬스터 destroy
             Bubble bb = destroyCoverGrids[i].GetCover();
-            if (bb.typeIndex == 1)
+            if (bb.typeIndex == (int)BUBBLE_TYPE.INVADER)
                 BMSoundHelper.Play("bubble_decInvader", false, 1f);
 
             IncreaseScore(GetDestroyScore(true, bb), bb.transform.position);
@@ -1590,8 +1588,7 @@ public class GameManager : MonoBehaviour
 	private IEnumerator CoHarvestTheCarrot()
 	{
 		Grid clearGrid = grid.Get(12, 12);
-		Bubble clearBubble = clearGrid.GetBubble();
-		Vector3 pos = clearBubble.transform.position;
+		Vector3 pos = clearGrid.GetBubble().transform.position;
 
 		yield return new WaitForSeconds(1.5f);
 
@@ -1600,7 +1597,7 @@ public class GameManager : MonoBehaviour
 		Bubble bb = BMPool.GetItem<Bubble>("Bubble", null);
 		bb.transform.localScale = Coordinate.GetLocalBubbleScale();
 		bb.transform.position = pos;
-		bb.SetCattot();
+		bb.SetCarrot();
 
 		bb.collider.enabled = false;
 
@@ -1778,8 +1775,7 @@ public class GameManager : MonoBehaviour
 			return;
 		}
 
-		WordEffect effect = BMPool.GetItem<WordEffect>("WordEffect", bubbleRoot.transform);
-		effect.ShowWord();
+		BMPool.GetItem<WordEffect>("WordEffect", bubbleRoot.transform).ShowWord();
 	}
 
 	private void ShowTutorial(int packageNum, int levelNum, int step)
@@ -1820,9 +1816,7 @@ public class GameManager : MonoBehaviour
 		{
 			ShowBossTutorial();
 
-			Grid g = grid.Get(12, 12);
-			Bubble obj = g.GetBubble();
-			obj.BossAttack();
+			grid.Get(12, 12).GetBubble().BossAttack();
 
 			Data.Bubble b = new Data.Bubble();
 			b.t = (int)BUBBLE_TYPE.INVADER;
@@ -2036,9 +2030,7 @@ public class GameManager : MonoBehaviour
 		if (collideBubble != null)
 		{
 			Point pt = Coordinate.WorldToPuzzle(collideBubble.transform.localPosition);
-			Grid g = grid.Get(pt);
-
-			return g;
+			return grid.Get(pt);
 		}
 
 		return null;
@@ -2049,7 +2041,7 @@ public class GameManager : MonoBehaviour
 	/// impact point to the cluster centre. Which wall was last hit decides the sign, so the spin
 	/// follows the side that was struck. A new shot replaces any spin still running.
 	/// </summary>
-	private float Rotate(Vector3 hitWallPos, Vector3 normalize)
+	private float Rotate(Vector3 hitWallPos, Vector3 shotDirection)
 	{
 		float angle = 0;
 
@@ -2057,10 +2049,10 @@ public class GameManager : MonoBehaviour
 		hitWallPos = new Vector3(bubbleCenter.transform.position.x - hitWallPos.x, bubbleCenter.transform.position.y - hitWallPos.y, 0);
 		hitWallPos.Normalize();
 
-		float dot = Vector3.Dot(normalize, hitWallPos);
+		float dot = Vector3.Dot(shotDirection, hitWallPos);
 		angle = Mathf.Acos(dot) * Mathf.Rad2Deg;
 
-		Vector3 direction = normalize - hitWallPos;
+		Vector3 direction = shotDirection - hitWallPos;
 		switch (wall)
 		{
 			// 바닥
@@ -2158,7 +2150,7 @@ public class GameManager : MonoBehaviour
 	{
 		float InitialAngle = bubbleCenter.transform.eulerAngles.z;
 		float initialTime = Time.time;
-		float centerTime = 0;
+		float speedUpTime = 0;
 
 		while (true)
 		{
@@ -2166,7 +2158,7 @@ public class GameManager : MonoBehaviour
 
 			// Update the rotation based on the totalRotation amount every frame.
 			// When it's finished it will return true.
-			finished = UpdateRotation(InitialAngle, rotation, initialTime, centerTime);
+			finished = UpdateRotation(InitialAngle, rotation, initialTime, speedUpTime);
 
 			// If it's finished
 			if (finished)
