@@ -113,8 +113,7 @@ public class BubbleGrid : MonoBehaviour
         {
             // Level data stores positions offset by 4 from the array index; level (0,0) maps to
             // Grid[4,4], and data outside -4..19 throws IndexOutOfRangeException.
-            Grid currGrid = this.Grid[bubbles[i].x + 4, bubbles[i].y + 4];
-            currGrid.CreateBubble(bubbles[i], colors, randomColor);
+            this.Grid[bubbles[i].x + 4, bubbles[i].y + 4].CreateBubble(bubbles[i], colors, randomColor);
         }
         // Covers are optional in level data, while bubbles are read without a null check.
         if (level.covers != null)
@@ -122,8 +121,7 @@ public class BubbleGrid : MonoBehaviour
             Data.Bubble[] covers = level.covers;
             for (int i = 0; i < covers.Length; i++)
             {
-                Grid currGrid = this.Grid[covers[i].x + 4, covers[i].y + 4];
-                currGrid.CreateCover(covers[i]);
+                this.Grid[covers[i].x + 4, covers[i].y + 4].CreateCover(covers[i]);
             }
         }
 
@@ -157,7 +155,7 @@ public class BubbleGrid : MonoBehaviour
     {
         // Out-of-board points are silently ignored, so the bubble is neither parented nor
         // positioned.
-        if (!IsVaildPoint(point))
+        if (!IsValidPoint(point))
             return;
 
         Grid currGrid = this.Grid[point.x, point.y];
@@ -181,56 +179,42 @@ public class BubbleGrid : MonoBehaviour
     {
         // Unlike SetBubble, this stores the bubble without changing its parent, position, name or
         // cell state.
-        if (!IsVaildPoint(point))
+        if (!IsValidPoint(point))
             return;
 
-        Grid currGrid = this.Grid[point.x, point.y];
-        currGrid.SetBubble(bubble);
+        this.Grid[point.x, point.y].SetBubble(bubble);
     }
 
     /// <summary> 버블을 게임보드에 초기화 한다. </summary>
     public void ResetBubble(Point point)
     {
         // No bounds check here; an out-of-board point throws IndexOutOfRangeException.
-        Grid currGrid = this.Grid[point.x, point.y];
-        currGrid.ResetBubble();
+        this.Grid[point.x, point.y].ResetBubble();
     }
 
     /// <summary> 버블의 커버를 게임보드에 초기화 한다. </summary>
     public void ResetCover(Point point)
     {
-        Grid currGrid = this.Grid[point.x, point.y];
-        currGrid.ResetCover();
+        this.Grid[point.x, point.y].ResetCover();
     }
 
     /// <summary> 버블 파괴</summary>
     public void DestroyBubble(Point point, BUBBLE_TYPE hitType)
     {
-        Grid currGrid = this.Grid[point.x, point.y];
-        currGrid.DestroyBubble(hitType);
+        this.Grid[point.x, point.y].DestroyBubble(hitType);
     }
 
     /// <summary> 커버 파괴</summary>
     public void DestroyCover(Point point, BUBBLE_TYPE hitType)
     {
-        Grid currGrid = this.Grid[point.x, point.y];
-        currGrid.DestroyCover(hitType);
-    }
-
-    bool IsVaildPoint(Point point)
-    {
-        if (point.x < 0 || Coordinate.colCount <= point.x || point.y < 0 || Coordinate.rowCount <= point.y)
-        {
-            return false;
-        }
-        return true;
+        this.Grid[point.x, point.y].DestroyCover(hitType);
     }
 
     public List<int> GetRemainColor()
     {
         // Only colours listed for the level count; colours that appear on the board but not in the
         // list are ignored.
-        List<int> colorIndex = new List<int>(GameUtils.GM.CurrentLevel.colors);
+        List<int> levelColors = new List<int>(GameUtils.GM.CurrentLevel.colors);
         List<int> remain = new List<int>();
         for (int i = 0; i < Coordinate.rowCount; i++)
         {
@@ -238,8 +222,8 @@ public class BubbleGrid : MonoBehaviour
             {
                 Bubble bubble = GetBubble(j, i);
                 // Only typeIndex 2 bubbles give a remaining colour, and each colour is added once.
-                if (bubble != null && bubble.typeIndex == 2 && !remain.Contains(bubble.colorIndex) &&
-                    colorIndex.Contains(bubble.colorIndex))
+                if (bubble != null && bubble.typeIndex == (int)BUBBLE_TYPE.NORMAL && !remain.Contains(bubble.colorIndex) &&
+                    levelColors.Contains(bubble.colorIndex))
                 {
                     remain.Add(bubble.colorIndex);
                 }
@@ -252,7 +236,7 @@ public class BubbleGrid : MonoBehaviour
             {
                 // Here i is used both as an index into BubbleCounts and as a colour value, and a
                 // colour the level does not ask for is skipped.
-                if (GameUtils.GM.CurrentLevel.collectBubbles[i] <= 0 || !colorIndex.Contains(i))
+                if (GameUtils.GM.CurrentLevel.collectBubbles[i] <= 0 || !levelColors.Contains(i))
                     continue;
 
                 // A colour stays remaining while fewer have been collected than the level
@@ -283,7 +267,7 @@ public class BubbleGrid : MonoBehaviour
     public bool IsBubble(int typeIndex)
     {
         // Types 0, 1, 3 and 8 do not count as bubbles for the progress and attack counts.
-        return !(typeIndex == 3 || typeIndex == 0 || typeIndex == 1 || typeIndex == 8);
+        return !(typeIndex == (int)BUBBLE_TYPE.ROCK || typeIndex == 0 || typeIndex == 1 || typeIndex == 8);
     }
 
     public int GetInitBubbleCount()
@@ -353,8 +337,7 @@ public class BubbleGrid : MonoBehaviour
     {
         if (IsValidPoint(x, y))
         {
-            Grid g = Get(x, y);
-            return g.GetBubble();
+            return Get(x, y).GetBubble();
         }
         return null;
     }
@@ -363,8 +346,7 @@ public class BubbleGrid : MonoBehaviour
     {
         if (IsValidPoint(point))
         {
-            Grid g = Get(point);
-            return g.GetBubble();
+            return Get(point).GetBubble();
         }
         return null;
     }
@@ -389,8 +371,7 @@ public class BubbleGrid : MonoBehaviour
         {
             for (int j = 0; j < Coordinate.colCount; j++)
             {
-                Grid grid = Get(j, i);
-                grid.State = GRID_STATE.LINK;
+                Get(j, i).State = GRID_STATE.LINK;
             }
         }
     }
@@ -409,14 +390,14 @@ public class BubbleGrid : MonoBehaviour
             for (int j = 0; j < Coordinate.colCount; j++)
             {
                 grid = Get(j, i);
-                Bubble cell = grid.GetBubble();
+                Bubble bubble = grid.GetBubble();
                 // Anchor cells are seeded as LINK and start the search.
                 if (grid.IsClearBubble)
                 {
                     LinkGrids.Add(grid);
                     grid.State = GRID_STATE.LINK;
                 }
-                else if (cell != null)
+                else if (bubble != null)
                 {
                     // MATCH cells are left as they are, so they are never marked UNLINK and never
                     // join the result.
@@ -550,9 +531,8 @@ public class BubbleGrid : MonoBehaviour
         {
             for (int j = 0; j < Coordinate.colCount; j++)
             {
-                Grid grid = Get(j, i);
-                Bubble bubble = grid.GetBubble();
-                if (bubble != null && bubble.typeIndex == 5)
+                Bubble bubble = Get(j, i).GetBubble();
+                if (bubble != null && bubble.typeIndex == (int)BUBBLE_TYPE.BULB)
                 {
                     bubble.SetBulb();
                 }
@@ -592,7 +572,7 @@ public class BubbleGrid : MonoBehaviour
         Bubble bubble = GetBubble(pt);
         if (bubble == null) return true;
         // A type 5 bubble lets a bubble park on it only while its bulb is off.
-        if (bubble.typeIndex == 5 && !bubble.bulbOn) return true;
+        if (bubble.typeIndex == (int)BUBBLE_TYPE.BULB && !bubble.bulbOn) return true;
 
         return false;
     }
@@ -619,8 +599,8 @@ public class BubbleGrid : MonoBehaviour
 
     public Grid GetGridForCreateSpaceBubble()
     {
-        // Cells whose cover is of type 1 are searched.
-        var vaultGridList = GetGridByCoverType(1);
+        // Cells whose cover is an invader are searched.
+        var vaultGridList = GetGridByCoverType((int)BUBBLE_TYPE.INVADER);
 
         // 보물상자를 등지고 있는 버블이 보물상자에서 나올 것이다.
         List<Point> lstNeighborPoints = new List<Point>();
@@ -636,7 +616,7 @@ public class BubbleGrid : MonoBehaviour
                 Bubble bubble = g.GetBubble();
                 Bubble cover = g.GetCover();
 
-                if (bubble != null && cover == null && bubble.typeIndex == 2)
+                if (bubble != null && cover == null && bubble.typeIndex == (int)BUBBLE_TYPE.NORMAL)
                 {
                     return g;
                 }

@@ -220,13 +220,13 @@ public class Grid
         if (type == 4) // morph
         {
             CreateMorph(_bubble);
-            type = 2;
+            type = (int)BUBBLE_TYPE.NORMAL;
             color = 0;
         }
 
         // Type 2 color codes: 0 picks from colors, 1 uses the column's randomColor, and n >= 2
         // becomes n - 2. For example, stored 5 gives color index 3.
-        if (type == 2)
+        if (type == (int)BUBBLE_TYPE.NORMAL)
         {
             if (color == 0) // random
             {
@@ -243,7 +243,7 @@ public class Grid
                 color = color - 2;
             }
         }
-        else if (type == 5)
+        else if (type == (int)BUBBLE_TYPE.BULB)
         {
             // Type 5 color codes: 0 picks from colors, and n >= 1 becomes n - 1. For example, 3
             // gives 2.
