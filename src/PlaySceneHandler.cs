@@ -178,16 +178,16 @@ public class PlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 	/// </summary>
 	private void Abandon()
 	{
-		var items0 = BMPool.GetUsingItems("Bubble");
-		for(int i = 0, count = items0.Count; i < count; i++)
+		var bubbles = BMPool.GetUsingItems("Bubble");
+		for(int i = 0, count = bubbles.Count; i < count; i++)
 		{
-			BMPool.Abandon(items0[i]);
+			BMPool.Abandon(bubbles[i]);
 		}
 
-		var items1 = BMPool.GetUsingItems("Effect");
-		for(int i = 0, count = items1.Count; i < count; i++)
+		var effects = BMPool.GetUsingItems("Effect");
+		for(int i = 0, count = effects.Count; i < count; i++)
 		{
-			BMPool.Abandon(items1[i]);
+			BMPool.Abandon(effects[i]);
 		}
 	}
 	
