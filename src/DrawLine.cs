@@ -13,7 +13,7 @@ public class DrawLine : MonoBehaviour
     public GameObject pointer;
 
     private List<GameObject> pointers = new List<GameObject>();
-    private bool startAnim;
+    private bool directionUnchanged;
     private bool availableShow;
 
 
@@ -60,7 +60,7 @@ public class DrawLine : MonoBehaviour
         // deactivates them.
         if (pointers.Count <= index)
         {
-            GameObject tempPointer = Instantiate(pointer, transform.position, transform.rotation) as GameObject;
+            GameObject tempPointer = Instantiate(pointer, transform.position, transform.rotation);
             tempPointer.transform.parent = transform;
             pointers.Add(tempPointer);
         }
@@ -81,20 +81,20 @@ public class DrawLine : MonoBehaviour
         // The path is rebuilt only on the frame the aim changes; while the direction holds steady,
         // the dots already placed stay as they are.
         if (lastDirection == currentDirection)
-            startAnim = true;
+            directionUnchanged = true;
         else
         {
             HidePoints();
-            startAnim = false;
+            directionUnchanged = false;
         }
         lastDirection = currentDirection;
 
         Vector3 prevPoint = GameUtils.GM.shooter.transform.position;
 
-        if (startAnim == false)
+        if (directionUnchanged == false)
         {
             int reboundCount = 0;
-            int temp = 0;   // 반사 되고 그 다음이 충돌하는 버그 수정용 ㅜㅅㅜ
+            int stepsAfterRebound = 0;   // 반사 되고 그 다음이 충돌하는 버그 수정용 ㅜㅅㅜ
             Vector3 start = GameUtils.GM.shooter.transform.position;
             start.z = 0;
             // A colour index of -1 uses the ivory guide sprite.
@@ -184,10 +184,10 @@ public class DrawLine : MonoBehaviour
                     // bounce.
                     if (reboundCount > 0)
                     {
-                        if (temp > 4)
+                        if (stepsAfterRebound > 4)
                             break;
 
-                        temp += 1;
+                        stepsAfterRebound += 1;
                     }
                 }
 

@@ -207,7 +207,7 @@ public class HowToPlayTutorial2 : MonoBehaviour {
 		// Pointers are made on demand and reused, so the pool only grows to the longest path seen.
 		if(pointers.Count <= index)
 		{
-			GameObject point = Instantiate(pointer,transform.position,transform.rotation) as GameObject;
+			GameObject point = Instantiate(pointer,transform.position,transform.rotation);
 			point.transform.parent = transform;
 			pointers.Add(point);
 		}
@@ -241,7 +241,7 @@ public class HowToPlayTutorial2 : MonoBehaviour {
 		
 		Vector3 startPos = shooter.transform.position;		
 		
-		int movePos = 0;
+		int stepCount = 0;
 		int pointIdx = 0;
 		
 		// Steps 0.3 units at a time. A dot is placed every second step from the fourth on, which
@@ -249,7 +249,7 @@ public class HowToPlayTutorial2 : MonoBehaviour {
 		// so a dot is always placed at the hit point.
 		while(true)
 		{
-			if(movePos >= 4 && movePos % 2 == 0)
+			if(stepCount >= 4 && stepCount % 2 == 0)
 			{
 				movePaths.Add(startPos);	
 				SetPoint(pointIdx, startPos);
@@ -278,7 +278,7 @@ public class HowToPlayTutorial2 : MonoBehaviour {
 				movePaths.Add(endPos);	
 				SetPoint(pointIdx, endPos);
 				pointIdx++;
-				movePos = 4;
+				stepCount = 4;
 				startPos = endPos + rayDir * 0.3f;
 			}
 			else if(endPos.y >= maxY)
@@ -289,7 +289,7 @@ public class HowToPlayTutorial2 : MonoBehaviour {
 				movePaths.Add(endPos);
 				SetPoint(pointIdx, endPos);
 				pointIdx++;
-				movePos = 4;
+				stepCount = 4;
 				startPos = endPos + rayDir * 0.3f;
 			}
 			else if(endPos.y <= minY)
@@ -305,15 +305,15 @@ public class HowToPlayTutorial2 : MonoBehaviour {
 			if(GetCollideBubble(startPos,endPos,0.1f))
 				break;
 			
-			movePos++;
+			stepCount++;
 		}
     }
 
 	bool GetCollideBubble(Vector3 startPos,Vector3 endPos,float radius = 0.1f)
 	{
-		Vector3 nextPos = (startPos + endPos) * 0.5f;
+		Vector3 midPos = (startPos + endPos) * 0.5f;
 
-		Collider2D[] cols = Physics2D.OverlapCircleAll(nextPos,radius);
+		Collider2D[] cols = Physics2D.OverlapCircleAll(midPos,radius);
 
 		if(cols.Length>0){
 			for(int i = 0; i<cols.Length; i++){

@@ -125,11 +125,11 @@ public class JellyButtonTween : tk2dUIBaseItemControl {
 
 		Vector3 value = Vector3.zero;
 
-		float down = this.isDownScale ? this.onDownScale : this.onUpScale;
+		float pressScale = this.isDownScale ? this.onDownScale : this.onUpScale;
 
 		// Release always returns to the rest scale. A press goes to rest × onDownScale or rest ×
 		// onUpScale.
-		value = forUp? this.targetUpScale: this.targetUpScale * down;
+		value = forUp? this.targetUpScale: this.targetUpScale * pressScale;
 
 		TweenParms parm = new TweenParms()
 			.Id(TWEEN_KEY + this.gameObject.name)
