@@ -33,8 +33,7 @@ public class Director : SingletonMonoBehaviour<Director>
 
 		// Content shrinks only when the area is wider than 0.64 width per unit of height. For
 		// example, 0.75 gives 0.853 and 0.5625 gives 1.
-		float ratio = Mathf.Min(1f, 0.64f / nativeRatio);
-		Coordinate.ratio = ratio;
+		Coordinate.ratio = Mathf.Min(1f, 0.64f / nativeRatio);
 
 		SetMaxChannelForClip();
 	}

@@ -152,12 +152,9 @@ public class LevelSceneHandler : MonoBehaviour, IScrollPage, IScrollLevel, IHand
         titleText.text = DataContainer<Root>.Data.currentPackage.display;
         titleText.Commit();
 
-        var iconBound = titleIcon.GetComponent<Renderer>().bounds;
-        var iconWidth = iconBound.size.x;
+        var iconWidth = titleIcon.GetComponent<Renderer>().bounds.size.x;
 
-        var textBound = titleText.GetComponent<Renderer>().bounds;
-
-        var textWidth = textBound.size.x;
+        var textWidth = titleText.GetComponent<Renderer>().bounds.size.x;
 
         var iconTitle_Margin = 0.169f;
 

@@ -92,8 +92,7 @@ public class MainSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
         float interval = 1f / (pathCnt - 1);
         for (int i = 0; i < pathCnt; i++)
         {
-            var framePosition = path.GetPointByDistance(i * interval);
-            paths.Add(framePosition);
+            paths.Add(path.GetPointByDistance(i * interval));
         }
     }
 

@@ -149,8 +149,7 @@ public class PackageSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
         // true result opens the planet and then goes to the level scene.
         if (package.levels[0].record.isLock && package.unLockStarCount > StarCount())
         {
-            object[] p = new object[] { package, StarCount() };
-            Scene.QueuePopup("NotEnoughStarPopup", p, (object isOpen) =>
+            Scene.QueuePopup("NotEnoughStarPopup", new object[] { package, StarCount() }, (object isOpen) =>
             {
                 if ((bool)isOpen)
                 {
@@ -165,7 +164,7 @@ public class PackageSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
         Scene.ChangeTo("LevelScene");
     }
 
-    private int GetOpendLastPackage()
+    private int GetLastOpenedPackage()
     {
         Package[] packages = DataContainer<Data.Root>.Data.packages;
         // Searches from the last shown pack downward and falls back to 0 when every pack is
@@ -197,7 +196,7 @@ public class PackageSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
     /// </summary>
     private IEnumerator CoNextPlanet(int startIndex, System.Action callback)
     {
-        int curIndex = GetOpendLastPackage();
+        int curIndex = GetLastOpenedPackage();
         Package[] packages = DataContainer<Data.Root>.Data.packages;
 
         bool isSawOpenAni = false;
@@ -264,9 +263,9 @@ public class PackageSceneHandler : MonoBehaviour, IHandlerBase, IGameScene
         }
 
         Vector2[] finalSpaceshipPositions = PlanetHelper.GetSpaceshipPosition(curIndex);
-        Vector3 spaceShippos = finalSpaceshipPositions[0];
-        spaceShippos.z = -7;
-        this.spaceship.transform.localPosition = spaceShippos;
+        Vector3 spaceshipPos = finalSpaceshipPositions[0];
+        spaceshipPos.z = -7;
+        this.spaceship.transform.localPosition = spaceshipPos;
         this.spaceship.Rotate(finalSpaceshipPositions[0], finalSpaceshipPositions[1]);
 
         // Re-centres the map on the ship only when nothing was revealed and no pack has been

@@ -97,7 +97,7 @@ public static class PlanetHelper
         switch (planetIndex)
         {
             case 0:
-                Vector2[] first = {
+                sp = new Vector2[] {
 					new Vector2(1.81f, 5.69f),
 					new Vector2(2.63f, 6.01f),
 					new Vector2(3.08f, 6.32f),
@@ -109,10 +109,9 @@ public static class PlanetHelper
 					new Vector2(4.18f, 8.7f),
 					new Vector2(3.92f, 10.15f)
 				};
-                sp = first;
                 break;
             case 1:
-                Vector2[] second = {
+                sp = new Vector2[] {
 					new Vector2(-0.78f, 14.14f),
 					new Vector2(-1.14f, 14.31f),
 					new Vector2(-1.61f, 14.57f),
@@ -124,10 +123,9 @@ public static class PlanetHelper
 					new Vector2(-3.35f, 17.29f),
 					new Vector2(-3.27f, 18.26f)
 				};
-                sp = second;
                 break;
             case 2:
-                Vector2[] third = {
+                sp = new Vector2[] {
 					new Vector2(1.49f, 22.22f),
 					new Vector2(1.78f, 22.34f),
 					new Vector2(2.28f, 22.6f),
@@ -139,10 +137,9 @@ public static class PlanetHelper
 					new Vector2(4.13f, 25.21f),
 					new Vector2(4.06f, 26.03f)
 				};
-                sp = third;
                 break;
             case 3:
-                Vector2[] forth = {
+                sp = new Vector2[] {
 					new Vector2(-1.41f, 30.81f),
 					new Vector2(-1.66f, 30.95f),
 					new Vector2(-2.15f, 31.27f),
@@ -154,10 +151,9 @@ public static class PlanetHelper
 					new Vector2(-3.57f, 34.15f),
 					new Vector2(-3.38f, 34.98f)
 				};
-                sp = forth;
                 break;
             case 4:
-                Vector2[] fifth = {
+                sp = new Vector2[] {
 					new Vector2(1.19f, 39.06f),
 					new Vector2(1.49f, 39.2f),
 					new Vector2(2.01f, 39.5f),
@@ -169,7 +165,6 @@ public static class PlanetHelper
 					new Vector2(3.84f, 42.37f),
 					new Vector2(3.78f, 43.26f)
 				};
-                sp = fifth;
                 break;
         }
 
