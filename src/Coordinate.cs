@@ -74,27 +74,27 @@ public class Coordinate
     /// <summary> 대상 point와 인접한 point를 리턴</summary>
     public static List<Point> GetNeighborPoints(Point point)
     {
-        List<Point> lstNeiborPoints = new List<Point>();
-        lstNeiborPoints.Add(new Point(point.x - 1, point.y));
-        lstNeiborPoints.Add(new Point(point.x + 1, point.y));
+        List<Point> lstNeighborPoints = new List<Point>();
+        lstNeighborPoints.Add(new Point(point.x - 1, point.y));
+        lstNeighborPoints.Add(new Point(point.x + 1, point.y));
         // Offset rows mean that neighbours above and below lie at x-1 and x on even rows, and at x
         // and x+1 on odd rows. Points off the board may be returned.
         if (point.y % 2 == 0)
         {
-            lstNeiborPoints.Add(new Point(point.x - 1, point.y + 1));
-            lstNeiborPoints.Add(new Point(point.x, point.y + 1));
-            lstNeiborPoints.Add(new Point(point.x - 1, point.y - 1));
-            lstNeiborPoints.Add(new Point(point.x, point.y - 1));
+            lstNeighborPoints.Add(new Point(point.x - 1, point.y + 1));
+            lstNeighborPoints.Add(new Point(point.x, point.y + 1));
+            lstNeighborPoints.Add(new Point(point.x - 1, point.y - 1));
+            lstNeighborPoints.Add(new Point(point.x, point.y - 1));
         }
         else
         {
-            lstNeiborPoints.Add(new Point(point.x, point.y + 1));
-            lstNeiborPoints.Add(new Point(point.x + 1, point.y + 1));
-            lstNeiborPoints.Add(new Point(point.x, point.y - 1));
-            lstNeiborPoints.Add(new Point(point.x + 1, point.y - 1));
+            lstNeighborPoints.Add(new Point(point.x, point.y + 1));
+            lstNeighborPoints.Add(new Point(point.x + 1, point.y + 1));
+            lstNeighborPoints.Add(new Point(point.x, point.y - 1));
+            lstNeighborPoints.Add(new Point(point.x + 1, point.y - 1));
         }
 
-        return lstNeiborPoints;
+        return lstNeighborPoints;
     }
 
     /// <summary>

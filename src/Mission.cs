@@ -285,16 +285,13 @@ public class Mission : MonoBehaviour {
 			.Ease(EaseType.EaseInOutQuad);
 
 		// Two yoyo loops of 0.2s each scale up to 1.5 and back, about 0.4s in total.
-		Tweener tweener = HOTween.To(go.transform, 0.2f, param);
-		return tweener;
+		return HOTween.To(go.transform, 0.2f, param);
 	}
 
 	public tk2dSprite GetTargetIcon(string targetName) {
 		GameObject targetObject = GetTargetObject(targetName);
 
-		tk2dSprite icon = targetObject.transform.Find("Icon").GetComponent<tk2dSprite>();
-
-		return icon;
+		return targetObject.transform.Find("Icon").GetComponent<tk2dSprite>();
 	}
 	
 	//이펙트추가

@@ -4,9 +4,9 @@ public static class MissionHelper {
 
 	// 젤리 타입받아서 버블 스프라이트 이름 반환
 	public static string GetBubbleSpriteName( int colorIndex ) {
-		// Colour index 0 maps to BUBBLE_COLOR value 2. The enum name is lowercased to build the
+		// Colour index 0 maps to BUBBLE_COLOR.RED, the first colour. The enum name is lowercased to build the
 		// sprite name.
-		return "bbl_"+((BUBBLE_COLOR)( colorIndex + 2 )).ToString().ToLower();
+		return "bbl_"+((BUBBLE_COLOR)( colorIndex + (int)BUBBLE_COLOR.RED )).ToString().ToLower();
 	}
 
 	public static void SetMissionPosition(GameObject[] missions, int missionCount, float interval) {

@@ -27,9 +27,9 @@ public class RewardItem : MonoBehaviour
 	public SkeletonAnimation box;
 	
 	/// <summary>
-	/// day and today are zero-based; isGaind marks a day already collected.
+	/// day and today are zero-based; isGained marks a day already collected.
 	/// </summary>
-	public void SetData(REWARD_ITEM_TYPE _type, int _count, int day, int today, bool isGaind)
+	public void SetData(REWARD_ITEM_TYPE _type, int _count, int day, int today, bool isGained)
 	{
 		type = _type;
 		count = _count;
@@ -85,7 +85,7 @@ public class RewardItem : MonoBehaviour
 			fg.color = new Color(0f, 0f, 0f, 0.5f);
 			countRoot.gameObject.SetActive(false);
 			
-			if (isGaind)
+			if (isGained)
 			{
 				check.gameObject.SetActive(true);
 
