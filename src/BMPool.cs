@@ -60,7 +60,7 @@ public static class BMPool
 
     static GameObject Create(Pool pool, string mold)
     {
-        GameObject obj = (GameObject)Object.Instantiate(pool.mold);
+        GameObject obj = Object.Instantiate(pool.mold);
         obj.name = mold;
         owners[obj] = pool;
         return obj;

@@ -36,12 +36,12 @@ public class BezierSpline : MonoBehaviour {
 	/// t runs over the whole spline, each curve taking an equal share; it is clamped to 0..1.
 	/// </summary>
 	public Vector3 GetPoint (float t) {
-		int i = CurveIndex(ref t);
+		int i = FirstPointIndex(ref t);
 		return transform.TransformPoint(Bezier.GetPoint(points[i], points[i + 1], points[i + 2], points[i + 3], t));
 	}
 
 	public Vector3 GetVelocity (float t) {
-		int i = CurveIndex(ref t);
+		int i = FirstPointIndex(ref t);
 		return transform.TransformPoint(
 			Bezier.GetFirstDerivative(points[i], points[i + 1], points[i + 2], points[i + 3], t)
 			) - transform.position;
@@ -54,7 +54,7 @@ public class BezierSpline : MonoBehaviour {
 	/// <summary>
 	/// Turns a spline-wide t into the first point index of its curve and the t within that curve.
 	/// </summary>
-	int CurveIndex (ref float t) {
+	int FirstPointIndex (ref float t) {
 		int i;
 		if (t >= 1f) {
 			t = 1f;

@@ -15,14 +15,14 @@ public class SplineDecorator : MonoBehaviour {
 
 	public void Clear() 
 	{
-		List<GameObject> childs = new List<GameObject> ();
+		List<GameObject> children = new List<GameObject> ();
 		foreach (Transform child in transform) {
-			childs.Add(child.gameObject);
+			children.Add(child.gameObject);
 		}
 				
 		// Children are gathered first because destroying them while enumerating the transform
 		// would alter the list being walked.
-		childs.ForEach (child => DestroyImmediate (child));
+		children.ForEach (child => DestroyImmediate (child));
 	}
 	
 	public void Build () {
@@ -47,7 +47,7 @@ public class SplineDecorator : MonoBehaviour {
 		for(int i=0; i<frequency; ++i) {
 			for(int j=0; j<items.Length; ++j, ++placedObjects) {
 
-				Transform item = Instantiate(items[j]) as Transform;
+				Transform item = Instantiate(items[j]);
 
 				item.name = items[j].name + "_" + placedObjects.ToString("0");
 
