@@ -1,5 +1,5 @@
 // The engine's part of the app: boots the first scene, runs frames and turns typed commands into
-// touches, keys and app events (DESIGN.md section 5).
+// touches, keys and app events (the commands README.md lists).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -288,7 +288,7 @@ public class HostApp
             PrintCell(cell);
     }
 
-    // Job 16's decor, and what each one moves, turns, scales or fades.
+    // The decor components, and what each one moves, turns, scales or fades.
     static readonly Type[] Decor = { typeof(BezierSpline), typeof(SplineDecorator), typeof(SplineWalker), typeof(LinePoint), typeof(AnimateShine),
         typeof(Bling), typeof(ChangeShine), typeof(AnimateFadeScale), typeof(AnimateMainStar), typeof(AnimateScaleUpAndDown),
         typeof(JellyButtonTween), typeof(StretcherForm), typeof(EffectClear) };
@@ -381,7 +381,7 @@ public class HostApp
 
     static char Letter(Bubble b, bool covered)
     {
-        char ch = b.typeIndex == 5 && !b.bulbOn ? 'Q' : b.typeIndex == 2 && b.colorIndex >= 0 && b.colorIndex < Colours.Length ? Colours[b.colorIndex]
+        char ch = b.typeIndex == (int)BUBBLE_TYPE.BULB && !b.bulbOn ? 'Q' : b.typeIndex == (int)BUBBLE_TYPE.NORMAL && b.colorIndex >= 0 && b.colorIndex < Colours.Length ? Colours[b.colorIndex]
             : b.typeIndex >= 0 && b.typeIndex < Types.Length ? Types[b.typeIndex] : '?';
         return covered ? char.ToLowerInvariant(ch) : ch;
     }

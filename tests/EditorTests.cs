@@ -55,7 +55,7 @@ public class EditorTests
             run.Restart();
             var level = DataContainer<Root>.Data.packages[0].levels[0];
             Assert.Equal(19, level.bubbles.Length);
-            Assert.Contains(level.bubbles, b => b.x == 8 && b.y == 5 && b.t == 3);
+            Assert.Contains(level.bubbles, b => b.x == 8 && b.y == 5 && b.t == (int)BUBBLE_TYPE.ROCK);
             Assert.Single(level.covers);
         }
         finally

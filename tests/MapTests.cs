@@ -2,7 +2,7 @@ using Data;
 using PriveLio;
 using Xunit;
 
-// Jobs 3 (planet map) and 4 (level select), and the map half of job 2.
+// The planet map and the level select, reached from the main screen's Play once planet 1 level 1 is cleared.
 public class MapTests
 {
     const string Map = "PackageScene/banner/screen/scroll/content/";

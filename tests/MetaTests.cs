@@ -6,7 +6,7 @@ using PriveLio;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Store, menu, tutorials, daily reward, notifications, progress (jobs 9 to 14) and the popup queue.</summary>
+/// <summary>Store, menu, tutorials, daily reward, notifications, progress and the popup queue.</summary>
 public class MetaTests
 {
     static Root Data => DataContainer<Root>.Data;

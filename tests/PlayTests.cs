@@ -44,7 +44,7 @@ public class PlayTests
             if (!g.IsClearBubble)
                 g.ResetGrid();
         foreach (var (x, y, c) in cells)
-            GM.grid.Get(x, y).CreateBubble(new Data.Bubble { t = 2, c = c + 2 }, null, 0);
+            GM.grid.Get(x, y).CreateBubble(new Data.Bubble { t = (int)BUBBLE_TYPE.NORMAL, c = c + 2 }, null, 0);
     }
 
     [Fact]
@@ -336,7 +336,7 @@ public class PlayTests
         for (int n = level.numberOfRock - (met ? 0 : 1); n > 0; n--)
             GM.CollectRock(Vector3.zero);
         if (!met && (level.isDefeatDebby || level.isHarvestTheCarrot))
-            GM.grid.Get(12, 10).CreateBubble(new Data.Bubble { t = 2, c = (s + 1) % 3 + 2 }, null, 0);
+            GM.grid.Get(12, 10).CreateBubble(new Data.Bubble { t = (int)BUBBLE_TYPE.NORMAL, c = (s + 1) % 3 + 2 }, null, 0);
         GM.MoveCount = 1;
         string screen = run.Do("shoot 0 0.5", "wait 4", "show");
         Assert.Contains(met ? "popup ClearRibbonPopup" : "popup ContinuePopup", screen);

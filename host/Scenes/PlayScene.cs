@@ -98,7 +98,7 @@ public static partial class Builders
             for (int i = 0; i < attack.Length; i++)
                 gm.attackPos[i] = Build.Child(br, "AttackPos" + (i + 1), attack[i]);
 
-            // Bubble kinds: the order of the definitions is the type index (DESIGN.md section 3).
+            // Bubble kinds: the order of the definitions is the type index (Bubble.typeIndex, the BUBBLE_TYPE values).
             var kinds = Build.Child(root, "BubbleKinds");
             gm.grid.bubbleManager = Build.Child(kinds, "BubbleManager");
             gm.grid.coverManager = Build.Child(kinds, "CoverManager");
