@@ -76,7 +76,7 @@ namespace UnityEngine
             foreach (var c in src.m_components)
             {
                 if (c is Transform) continue;
-                var d = (Component)Engine.Construct(c.GetType(), go);
+                var d = Engine.Construct(c.GetType(), go);
                 if (c is Behaviour b) ((Behaviour)d).m_enabled = b.m_enabled;
                 go.m_components.Add(d);
                 map[c] = d;
