@@ -265,7 +265,7 @@ public class Bubble : BMRecycler
 		this.strength	= _strength;
 		sprite.spriteName	= this.bd.GetSprite(this.strength);
 
-        // Cover type 1 starts at zero scale and grows to full size in 0.3 seconds.
+        // An invader cover starts at zero scale and grows to full size in 0.3 seconds.
         if (this.typeIndex == (int)BUBBLE_TYPE.INVADER)
         {
             sprite.scale = Vector3.zero;

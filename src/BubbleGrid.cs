@@ -221,7 +221,7 @@ public class BubbleGrid : MonoBehaviour
             for (int j = 0; j < Coordinate.colCount; j++)
             {
                 Bubble bubble = GetBubble(j, i);
-                // Only typeIndex 2 bubbles give a remaining colour, and each colour is added once.
+                // Only normal bubbles give a remaining colour, and each colour is added once.
                 if (bubble != null && bubble.typeIndex == (int)BUBBLE_TYPE.NORMAL && !remain.Contains(bubble.colorIndex) &&
                     levelColors.Contains(bubble.colorIndex))
                 {
@@ -261,7 +261,7 @@ public class BubbleGrid : MonoBehaviour
         if (remain == 0) return 1f;
         // For example, with 40 bubbles at the start and 10 left, the progress is 1 - 10/40 = 0.75;
         // clamped so it never goes below 0.
-        return Mathf.Max(0, 1f - (float)remain / (float)total);
+        return Mathf.Max(0, 1f - (float)remain / total);
     }
 
     public bool IsBubble(int typeIndex)
@@ -571,7 +571,7 @@ public class BubbleGrid : MonoBehaviour
 
         Bubble bubble = GetBubble(pt);
         if (bubble == null) return true;
-        // A type 5 bubble lets a bubble park on it only while its bulb is off.
+        // A bulb bubble lets a bubble park on it only while its bulb is off.
         if (bubble.typeIndex == (int)BUBBLE_TYPE.BULB && !bubble.bulbOn) return true;
 
         return false;

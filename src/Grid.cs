@@ -211,7 +211,7 @@ public class Grid
     /// <param name="randomColor"></param>
     public void CreateBubble(Data.Bubble _bubble, int[] colors, int randomColor)
     {
-        // Type 4 first creates a morph and then continues as a type 2 bubble with random color
+        // Type 4 first creates a morph and then continues as a normal bubble with random color
         // code 0.
         int type = _bubble.t;
         int color = _bubble.c;
@@ -224,7 +224,7 @@ public class Grid
             color = 0;
         }
 
-        // Type 2 color codes: 0 picks from colors, 1 uses the column's randomColor, and n >= 2
+        // Normal bubble color codes: 0 picks from colors, 1 uses the column's randomColor, and n >= 2
         // becomes n - 2. For example, stored 5 gives color index 3.
         if (type == (int)BUBBLE_TYPE.NORMAL)
         {
@@ -245,7 +245,7 @@ public class Grid
         }
         else if (type == (int)BUBBLE_TYPE.BULB)
         {
-            // Type 5 color codes: 0 picks from colors, and n >= 1 becomes n - 1. For example, 3
+            // Bulb bubble color codes: 0 picks from colors, and n >= 1 becomes n - 1. For example, 3
             // gives 2.
             if (color == 0) // random
             {
